@@ -1,0 +1,13 @@
+public interface ILocalStorage
+{
+	/// <summary>
+	/// Save writes to disk; Reload discards unsaved changes in memory.
+	/// </summary>
+	void Save();
+
+	void Reload();
+
+	void Reset();
+
+	void Clear();
+}

@@ -1,0 +1,14 @@
+using System;
+using System.Security.Cryptography;
+
+public interface IObservable<T> {
+    T Value { get; set; }
+    /// <summary>
+    /// Handlers receive two values of type T.
+    /// </summary>
+    void On(Action<T, T> handler);
+    void OnAndInit(Action<T, T> handler);
+    void Off(Action<T, T> handler);
+    void Listen(bool isOn, Action<T, T> handler);
+    void ListenAndInit(bool isOn, Action<T, T> handler);
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+using DG.Tweening;
+
+/// <summary>
+/// Full-screen page type with no behaviour beyond UIBase.
+/// </summary>
+public class UIPageBase : UIBase {
+
+}
