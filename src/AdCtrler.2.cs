@@ -201,7 +201,7 @@ public class AdCtrler {
     }
 
     public void ShowBannerAd(AdSlot slot) {
-        PlatformTools.ShowAd(ADType.Banner, slot + "");
+        PlatformTools.ShowBannerAd(slot + "");
     }
 
     public void HideBannerAd(AdSlot slot) {

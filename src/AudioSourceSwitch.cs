@@ -1,5 +1,4 @@
 using UnityEngine;
-using NBK;
 
 [RequireComponent(typeof(AudioSource))]
 public class AudioSourceSwitch : MonoBehaviour

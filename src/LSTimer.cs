@@ -1,5 +1,4 @@
 using UnityEngine;
-using NBK;
 
 /// <summary>
 /// Cooldown timer whose start stamp lives in local storage under the given name, so it survives

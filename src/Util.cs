@@ -25,7 +25,7 @@ public static class Util {
     public static void SetParent0(Component child, GameObject root) {
         SetParent0(child.transform, root.transform);
     }
-    public static void SetParent0(Component child, Component root) {
+    public static void SetParent0(this Component child, Component root) {
         SetParent0(child.transform, root.transform);
     }
     /// <summary>
@@ -67,13 +67,13 @@ public static class Util {
     public static void SetParent001(GameObject child, Component root) {
         SetParent001(child.transform, root.transform);
     }
-    public static void SetParent001(Component child, Component root) {
+    public static void SetParent001(this Component child, Component root) {
         SetParent001(child.transform, root.transform);
     }
     /// <summary>
     /// Resets position, rotation and scale, so the child fully takes the root's frame.
     /// </summary>
-    public static void SetParent001(Transform child, Transform root) {
+    public static void SetParent001(this Transform child, Transform root) {
         child.SetParent(root);
         child.localRotation = Quaternion.identity;
         child.localPosition = Vector3.zero;

@@ -5,9 +5,9 @@ using MgrBase;
 using System;
 using System.Collections.Generic;
 using System.Reflection;
-using UIMgr;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using static UIMgr;
 using UnityEngine.UI;
 using BeadSort.UI;
 namespace BeadSort
@@ -173,7 +173,7 @@ namespace BeadSort
         {
             // Sound state is applied once by hand here, because Listen uses Listen (not
             // ListenAndInit) for isSound and so never pushes the starting value.
-            AudioSourceSwitch.isSound = data.isSound.Value;
+            AudioSourceSwitch.isSound = data.isSound;
             On_isSound_VC(data.isSound.Value, data.isSound.Value);
             // 跳转？
             if (fkbz.state == FkbzCtrler.State.Playing)

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using Util;
 
 namespace BeadSort.Config
 {
@@ -59,7 +58,7 @@ namespace BeadSort.Config
                 container = mgr.containers[jos[0].containerId];
                 bg = mgr.stageBgs[jos[0].bgId];
 
-                Dictionary<int, List<JO.Stage>> dltmp = jos.ToDictList(i => i.areaIndex);
+                Dictionary<int, List<JO.Stage>> dltmp = Util.List.ToDictList(jos, i => i.areaIndex);
                 foreach (var item in dltmp)
                 {
                 }

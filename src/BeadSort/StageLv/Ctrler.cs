@@ -1,12 +1,13 @@
 using BeadSort.Config;
 using BeadSort.StageLv.Mono;
 using BeadSort.UI;
-using Coffee.UIEffects;
 using DG.Tweening;
 using InputModule;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
+using Bead = BeadSort.StageLv.Mono.Bead;
+using Container = BeadSort.StageLv.Mono.Container;
 namespace BeadSort.StageLv
 {
     public class Ctrler

@@ -166,7 +166,7 @@ public class BMSCtrler
         }
     }
 
-    private static string app_name = BeadSort.SDKConst.BMS_APP_NAME;
+    private static string app_name = SDKConst.BMS_APP_NAME;
 
     private async void GetLaunchConfig()
     {
@@ -198,7 +198,7 @@ public class BMSCtrler
     }
     
     
-    private const string baseUrl = "https://game.backend.example";
+    public static string baseUrl = "https://game.backend.example";
     private const string baseUrl_debug = "https://t3game.backend.example";
     
     private const string USER_BEHAVIOR_LOG = "/statistics/user_behavior_log";

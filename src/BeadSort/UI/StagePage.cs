@@ -4,7 +4,6 @@ using I18n;
 using LitJson;
 using MgrBase;
 using System.Collections.Generic;
-using UIMgr;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;

@@ -1,6 +1,5 @@
 using BeadSort.Config;
 using I18n;
-using UIMgr;
 using UnityEngine;
 using UnityEngine.UI;
 

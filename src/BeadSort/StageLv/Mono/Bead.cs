@@ -3,7 +3,6 @@ using DG.Tweening;
 using DG.Tweening.Core;
 using DG.Tweening.Plugins.Options;
 using UnityEngine;
-using Util = BeadSort.Util;
 namespace BeadSort.StageLv.Mono
 {
 public class Bead: MonoBehaviour,IRecycable

@@ -4,7 +4,6 @@ using DG.Tweening;
 using PhysicsEx;
 using UnityEngine;
 using UnityEngine.UI;
-using Util = BeadSort.Util;
 namespace BeadSort.StageLv.Mono
 {
 public class Stage : MonoBehaviour

@@ -1,0 +1,160 @@
+// Stand-in for the BMS analytics backend: a local HTTP server that stores what is sent and answers {"code":0}.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
+using UnityEngine;
+
+namespace Stubs.Bms
+{
+    public sealed class BmsRequest
+    {
+        public string Method;
+        public string Path;
+        public string Query;
+        public string Body;
+
+        // The game posts "app_name=..&version=..&open_id=..&platform_name=android&d_data=[...]" without URL-encoding.
+        public string Field(string key)
+        {
+            if (Body == null) return null;
+            if (key == "d_data")
+            {
+                if (Body.StartsWith("d_data=")) return Body.Substring(7);
+                int i = Body.IndexOf("&d_data=", StringComparison.Ordinal);
+                return i < 0 ? null : Body.Substring(i + 8);
+            }
+            foreach (var part in Body.Split('&'))
+            {
+                int eq = part.IndexOf('=');
+                if (eq > 0 && part.Substring(0, eq) == key) return part.Substring(eq + 1);
+            }
+            return null;
+        }
+
+        public override string ToString() => Method + " " + Path + Query + " " + Body;
+    }
+
+    public static class BmsServer
+    {
+        private static readonly object gate = new object();
+        private static readonly List<BmsRequest> requests = new List<BmsRequest>();
+        private static HttpListener listener;
+
+        public static string BaseUrl { get; private set; }
+
+        static BmsServer()
+        {
+            EngineHost.OnReset += Clear;
+        }
+
+        public static IReadOnlyList<BmsRequest> Requests
+        {
+            get { lock (gate) return requests.ToList(); }
+        }
+
+        public static void Clear()
+        {
+            lock (gate) requests.Clear();
+        }
+
+        // Starts once (later calls return the same URL). The URL ends with "/".
+        public static string Start()
+        {
+            lock (gate)
+            {
+                if (listener != null) return BaseUrl;
+                for (int attempt = 0; ; attempt++)
+                {
+                    var probe = new TcpListener(IPAddress.Loopback, 0);
+                    probe.Start();
+                    int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+                    probe.Stop();
+                    var url = "http://127.0.0.1:" + port + "/";
+                    var l = new HttpListener();
+                    l.Prefixes.Add(url);
+                    try
+                    {
+                        l.Start();
+                    }
+                    catch (HttpListenerException) when (attempt < 5)
+                    {
+                        l.Close();
+                        continue;
+                    }
+                    listener = l;
+                    BaseUrl = url;
+                    new Thread(() => Serve(l)) { IsBackground = true, Name = "BmsServer" }.Start();
+                    return url;
+                }
+            }
+        }
+
+        public static void Stop()
+        {
+            HttpListener l;
+            lock (gate)
+            {
+                l = listener;
+                listener = null;
+                BaseUrl = null;
+            }
+            if (l != null) l.Close();
+        }
+
+        // Waits (off the frame loop) until at least count requests arrived.
+        public static bool WaitForRequests(int count, int timeoutMs = 5000)
+        {
+            var end = DateTime.UtcNow.AddMilliseconds(timeoutMs);
+            while (true)
+            {
+                lock (gate)
+                {
+                    if (requests.Count >= count) return true;
+                }
+                if (DateTime.UtcNow > end) return false;
+                Thread.Sleep(10);
+            }
+        }
+
+        private static void Serve(HttpListener l)
+        {
+            while (true)
+            {
+                HttpListenerContext ctx;
+                try
+                {
+                    ctx = l.GetContext();
+                }
+                catch (Exception)
+                {
+                    return;
+                }
+                try
+                {
+                    string body;
+                    using (var reader = new StreamReader(ctx.Request.InputStream, Encoding.UTF8))
+                        body = reader.ReadToEnd();
+                    // A base URL ending in "/" plus a path starting with "/" gives "//": treated as one, as common servers do.
+                    var path = "/" + ctx.Request.Url.AbsolutePath.TrimStart('/');
+                    lock (gate)
+                        requests.Add(new BmsRequest { Method = ctx.Request.HttpMethod, Path = path, Query = ctx.Request.Url.Query, Body = body });
+                    var data = Encoding.UTF8.GetBytes("{\"code\":0}");
+                    ctx.Response.StatusCode = 200;
+                    ctx.Response.ContentType = "application/json";
+                    ctx.Response.ContentLength64 = data.Length;
+                    ctx.Response.OutputStream.Write(data, 0, data.Length);
+                    ctx.Response.Close();
+                }
+                catch (Exception)
+                {
+                    try { ctx.Response.Abort(); } catch (Exception) { }
+                }
+            }
+        }
+    }
+}

@@ -1,0 +1,277 @@
+// Stand-in for Unity's static services (Time, Screen, Application, Debug, Input, SystemInfo, JsonUtility, Physics, Gizmos, GUI, Handheld): plain held values.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using System.Text.Json;
+using System.Text.Json.Serialization.Metadata;
+
+namespace UnityEngine
+{
+    // The host's frame loop sets these.
+    public static class Time
+    {
+        static Time() { EngineHost.OnReset += () => Clear(); }
+
+        public static float deltaTime { get; set; }
+        public static float unscaledDeltaTime { get; set; }
+        public static float time { get; set; }
+        public static float unscaledTime { get; set; }
+        public static float realtimeSinceStartup { get; set; }
+        public static float fixedDeltaTime { get; set; } = 0.02f;
+        public static float timeScale { get; set; } = 1f;
+        public static int frameCount { get; set; }
+
+        private static void Clear()
+        {
+            deltaTime = unscaledDeltaTime = time = unscaledTime = realtimeSinceStartup = 0f;
+            fixedDeltaTime = 0.02f;
+            timeScale = 1f;
+            frameCount = 0;
+        }
+    }
+
+    public static class Screen
+    {
+        public static int width { get; set; } = 750;
+        public static int height { get; set; } = 1334;
+    }
+
+    public enum RuntimePlatform
+    {
+        OSXEditor = 0,
+        OSXPlayer = 1,
+        WindowsPlayer = 2,
+        WindowsEditor = 7,
+        IPhonePlayer = 8,
+        Android = 11,
+        LinuxPlayer = 13,
+        LinuxEditor = 16,
+    }
+
+    public enum LogType
+    {
+        Error = 0,
+        Assert = 1,
+        Warning = 2,
+        Log = 3,
+        Exception = 4,
+    }
+
+    public static class Application
+    {
+        public delegate void LogCallback(string condition, string stackTrace, LogType type);
+
+        public static event LogCallback logMessageReceived;
+
+        public static string version { get; set; } = "1.0";
+        public static string identifier { get; set; } = "com.standin.beadsort";
+        public static RuntimePlatform platform { get; set; } = RuntimePlatform.Android;
+        public static int targetFrameRate { get; set; } = -1;
+        public static bool isEditor { get; set; }
+        public static bool isPlaying { get; set; } = true;
+        public static bool quitRequested { get; set; }
+
+        private static string s_PersistentDataPath;
+        public static string persistentDataPath
+        {
+            get
+            {
+                if (s_PersistentDataPath == null)
+                    s_PersistentDataPath = Path.Combine(AppContext.BaseDirectory, "PersistentData");
+                Directory.CreateDirectory(s_PersistentDataPath);
+                return s_PersistentDataPath;
+            }
+            set => s_PersistentDataPath = value;
+        }
+
+        public static void Quit() { quitRequested = true; }
+
+        internal static void RaiseLog(string condition, string stackTrace, LogType type)
+            => logMessageReceived?.Invoke(condition, stackTrace, type);
+    }
+
+    // Each call writes one line to stdout and raises Application.logMessageReceived.
+    public static class Debug
+    {
+        public static void Log(object message) => Write(Text(message), "", LogType.Log);
+        public static void LogWarning(object message) => Write(Text(message), "", LogType.Warning);
+        public static void LogError(object message) => Write(Text(message), Environment.StackTrace, LogType.Error);
+
+        public static void LogException(Exception exception)
+            => Write(exception == null ? "Null" : exception.GetType().Name + ": " + exception.Message,
+                exception?.StackTrace ?? "", LogType.Exception);
+
+        public static void LogFormat(string format, params object[] args) => Log(string.Format(format, args));
+        public static void LogWarningFormat(string format, params object[] args) => LogWarning(string.Format(format, args));
+        public static void LogErrorFormat(string format, params object[] args) => LogError(string.Format(format, args));
+
+        private static string Text(object message) => message == null ? "Null" : message.ToString();
+
+        private static void Write(string condition, string stackTrace, LogType type)
+        {
+            string prefix = type switch
+            {
+                LogType.Error or LogType.Exception or LogType.Assert => "[Error] ",
+                LogType.Warning => "[Warning] ",
+                _ => "",
+            };
+            System.Console.Out.WriteLine(prefix + condition);
+            Application.RaiseLog(condition, stackTrace, type);
+        }
+    }
+
+    // Mouse state set by the host; Down/Up last until EndFrame, which the frame loop calls after Update.
+    public static class Input
+    {
+        static Input() { EngineHost.OnReset += () => Clear(); }
+
+        private static readonly bool[] held = new bool[3];
+        private static readonly bool[] down = new bool[3];
+        private static readonly bool[] up = new bool[3];
+
+        public static Vector3 mousePosition { get; set; }
+        public static int touchCount { get; set; }
+
+        public static bool GetMouseButton(int button) => InRange(button) && held[button];
+        public static bool GetMouseButtonDown(int button) => InRange(button) && down[button];
+        public static bool GetMouseButtonUp(int button) => InRange(button) && up[button];
+
+        public static void SetMouseButton(int button, bool pressed)
+        {
+            if (!InRange(button) || held[button] == pressed) return;
+            held[button] = pressed;
+            if (pressed) down[button] = true; else up[button] = true;
+        }
+
+        public static void EndFrame()
+        {
+            Array.Clear(down);
+            Array.Clear(up);
+        }
+
+        private static bool InRange(int button) => button >= 0 && button < held.Length;
+
+        private static void Clear()
+        {
+            Array.Clear(held);
+            EndFrame();
+            mousePosition = Vector3.zero;
+            touchCount = 0;
+        }
+    }
+
+    public static class SystemInfo
+    {
+        public static string deviceUniqueIdentifier { get; set; } = "standin-device-7f3a9c21e5b84d06";
+    }
+
+    public static class Physics
+    {
+        public static Vector3 gravity { get; set; } = new Vector3(0f, -9.81f, 0f);
+    }
+
+    public static class Handheld
+    {
+        public static int vibrateCount { get; private set; }
+        public static void Vibrate() { vibrateCount++; }
+    }
+
+    // Serializes public fields and [SerializeField] private fields, no properties, as Unity's JsonUtility does.
+    public static class JsonUtility
+    {
+        private static readonly JsonSerializerOptions options = CreateOptions(false);
+        private static readonly JsonSerializerOptions prettyOptions = CreateOptions(true);
+
+        private static JsonSerializerOptions CreateOptions(bool indented)
+        {
+            var resolver = new DefaultJsonTypeInfoResolver();
+            resolver.Modifiers.Add(FieldsOnly);
+            return new JsonSerializerOptions
+            {
+                IncludeFields = true,
+                WriteIndented = indented,
+                AllowTrailingCommas = true,
+                TypeInfoResolver = resolver,
+            };
+        }
+
+        private static void FieldsOnly(JsonTypeInfo info)
+        {
+            if (info.Kind != JsonTypeInfoKind.Object) return;
+            for (int i = info.Properties.Count - 1; i >= 0; i--)
+            {
+                var member = info.Properties[i].AttributeProvider;
+                if (member is PropertyInfo || (member is FieldInfo f && f.IsDefined(typeof(NonSerializedAttribute), false)))
+                    info.Properties.RemoveAt(i);
+            }
+            var flags = BindingFlags.Instance | BindingFlags.NonPublic;
+            for (var t = info.Type; t != null && t != typeof(object); t = t.BaseType)
+            {
+                foreach (var f in t.GetFields(flags | BindingFlags.DeclaredOnly))
+                {
+                    if (f.IsPublic || f.GetCustomAttribute<SerializeField>() == null) continue;
+                    var field = f;
+                    var p = info.CreateJsonPropertyInfo(field.FieldType, field.Name);
+                    p.Get = o => field.GetValue(o);
+                    p.Set = (o, v) => field.SetValue(o, v);
+                    info.Properties.Add(p);
+                }
+            }
+        }
+
+        public static T FromJson<T>(string json) => JsonSerializer.Deserialize<T>(json, options);
+        public static object FromJson(string json, Type type) => JsonSerializer.Deserialize(json, type, options);
+        public static string ToJson(object obj) => ToJson(obj, false);
+        public static string ToJson(object obj, bool prettyPrint)
+            => obj == null ? "" : JsonSerializer.Serialize(obj, obj.GetType(), prettyPrint ? prettyOptions : options);
+    }
+
+    // Holds the colour; DrawLine records each segment so a test can read what was drawn.
+    public static class Gizmos
+    {
+        static Gizmos() { EngineHost.OnReset += () => { lines.Clear(); lineColors.Clear(); color = Color.white; }; }
+
+        public static Color color { get; set; } = Color.white;
+        public static readonly List<(Vector3 from, Vector3 to)> lines = new List<(Vector3 from, Vector3 to)>();
+        public static readonly List<Color> lineColors = new List<Color>();
+
+        public static void DrawLine(Vector3 from, Vector3 to)
+        {
+            lines.Add((from, to));
+            lineColors.Add(color);
+        }
+    }
+
+    public class GUIStyle
+    {
+        public int fontSize;
+    }
+
+    public class GUISkin
+    {
+        public GUIStyle button = new GUIStyle();
+        public GUIStyle label = new GUIStyle();
+        public GUIStyle box = new GUIStyle();
+        public GUIStyle textField = new GUIStyle();
+        public GUIStyle toggle = new GUIStyle();
+    }
+
+    // Immediate-mode GUI with nothing drawn: controls hand back the value they were given.
+    public static class GUI
+    {
+        public static GUISkin skin { get; set; } = new GUISkin();
+
+        public static void Label(Rect position, string text) { }
+        public static void Box(Rect position, string text) { }
+        public static bool Button(Rect position, string text) => false;
+        public static bool Toggle(Rect position, bool value, string text) => value;
+        public static string TextField(Rect position, string text) => text;
+        public static float HorizontalSlider(Rect position, float value, float leftValue, float rightValue) => value;
+
+        public static Vector2 BeginScrollView(Rect position, Vector2 scrollPosition, Rect viewRect,
+            bool alwaysShowHorizontal, bool alwaysShowVertical) => scrollPosition;
+
+        public static void EndScrollView() { }
+    }
+}
