@@ -45,13 +45,17 @@ namespace BeadSort
             Debug.Log(System.DateTime.Now.ToString() + " [WonderAndroidAdCtrler] - " + msg);
         }
 
-        /// <summary>
-        /// Listen is not called here, and andCdGo and listener stay unset, so the leave and return
-        /// handlers are never registered.
-        /// </summary>
         public WonderAndroidAdCtrler()
         {
             Log("[Ctor]");
+            // 监听结果
+            listener = CallBackListenerBase<WonderAndroidAdCallBackListener>.Create();
+            listener.onResult = OnVideoAdResult;
+            andCdGo = listener.gameObject;
+
+            // 即将退竭广告展示方法的事件
+            Listen(true);
+
             adPlayer = new WonderAdPlayer();
             adPlayer.Init(false);
         }

@@ -64,6 +64,7 @@ namespace BeadSort.UI
 
             // 按钮事件
             vibrateBtn.AddClick(On_vibrateBtn_Tap);
+            optionBtn.AddClick(On_optionBtn_Tap);
 
             // White means vibration is on and black means off, matching On_vibrateBtn_Tap.
             vibrateBtn.targetGraphic.color = PlatformTools.isVibrate ? Color.white : Color.black;

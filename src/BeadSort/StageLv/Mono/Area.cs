@@ -99,9 +99,9 @@ namespace BeadSort.StageLv.Mono
                 cur = cfg.beadSets[i];
                 for (int j = 0; j < cur.count; j++)
                 {
-                    // The int Range excludes its max, so an insert never lands in the last slot,
-                    // and the first set's final bead stays last.
-                    list.Insert(UnityEngine.Random.Range(0, list.Count - 1), cur);
+                    // The int Range excludes its max, so Count + 1 lets an insert land in any
+                    // place, the end included.
+                    list.Insert(UnityEngine.Random.Range(0, list.Count + 1), cur);
                 }
             }
 
@@ -119,9 +119,8 @@ namespace BeadSort.StageLv.Mono
 
             var r = GlobalConfig.Stage.beadCircleSpawnR;
             var maxPreLine = GlobalConfig.Stage.beadCircleSpawnPreLine;
-            // count / maxPreLine is only a fraction when maxPreLine is a float; with ints it
-            // floors before the ceiling.
-            var lineCount = Mathf.CeilToInt(count / maxPreLine);
+            // A real division, so a partial line still counts as a line.
+            var lineCount = Mathf.CeilToInt((float)count / maxPreLine);
             var posFs = new Vector3[lineCount];
             var posTs = new Vector3[lineCount];
             if (lineCount == 1)
@@ -155,7 +154,7 @@ namespace BeadSort.StageLv.Mono
                 bead.Init(set);
                 // This loop never yields, so all beads spawn in one frame right after the delay
                 // and interval goes unused.
-                bead.SetDroping_Circle(spawnPos, dropPos, Vector3.Lerp(posFs[count2], posTs[count2], round / maxPreLine), posTs[count2], distance);
+                bead.SetDroping_Circle(spawnPos, dropPos, Vector3.Lerp(posFs[count2], posTs[count2], (float)round / maxPreLine), posTs[count2], distance);
             }
         }
 

@@ -172,9 +172,9 @@ public class Bead: MonoBehaviour,IRecycable
         keepMove.rb.isKinematic = false;
         
         keepMove.rb.mass = GlobalConfig.Physics.beadMassLight;
-        // Both parts are in 0..1, so the kick always points into the +x/+z quarter; a rare zero
+        // Both parts are in -1..1, so the kick points in any horizontal direction; a rare zero
         // vector normalizes to zero and the bead just drops.
-        Vector3 randomVelocity = new Vector3(UnityEngine.Random.Range(0f, 1f), 0, UnityEngine.Random.Range(0f, 1f)).normalized;
+        Vector3 randomVelocity = new Vector3(UnityEngine.Random.Range(-1f, 1f), 0, UnityEngine.Random.Range(-1f, 1f)).normalized;
         keepMove.rb.velocity = randomVelocity * GlobalConfig.Physics.beadDropEndSpeed;
         
         PlatformTools.VibrateShortLight();
