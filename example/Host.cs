@@ -2,6 +2,7 @@
 using System;
 using System.IO;
 using Assets.Scripts.Building;
+using BeadSort.StageLv.Mono;
 using Stubs.Bms;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -58,6 +59,8 @@ namespace BeadSortExample
             Host.Start(scene);
             Host.Run(seconds);
             System.Console.WriteLine(EngineHost.Dump());
+            foreach (var area in UnityEngine.Object.FindObjectsOfType<Area>())
+                System.Console.WriteLine(area.name + ": " + area.spawnPos.GetComponentsInChildren<Bead>().Length + " beads");
         }
     }
 }
