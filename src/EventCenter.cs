@@ -45,24 +45,23 @@ public class EventCenter<T>
         if (!_dict.TryGetValue(name, out List<Action<T>> list))
             return;
         int i = 0;
-        // Handlers may call Off during dispatch; comparing counts keeps the loop from skipping the
-        // next handler when the list shrinks.
-        int prevCount = list.Count;
+        // Handlers may call On/Off during dispatch; checking the slot keeps the loop from skipping
+        // or repeating a handler.
         for (; i < list.Count; )
         {
+            var handler = list[i];
             try
             {
-                list[i](value);
+                handler(value);
             }
             catch (Exception e)
             {
                 Debug.LogError("[EventCenter] Emit error with name : " + name);
                 Debug.LogError(e);
             }
-            // When the count changes, the index stays put and the new count becomes the baseline,
-            // so the item that shifted into slot i runs next.
-            if (prevCount == list.Count) i++;
-            else prevCount = list.Count;
+            // When the handler left slot i, the index stays put, so the item that shifted in runs
+            // next.
+            if (i < list.Count && list[i] == handler) i++;
         }
     }
     List<Action<T>> _GetList(string name)

@@ -16,10 +16,9 @@ public static class GizmoUtil
         var tempC = Gizmos.color;
         var l = 10;
         var l1 = l - 1;
-        for (int i = 0; i < l; i++)
+        // Ten points give nine segments, so the last one ends at posT.
+        for (int i = 0; i < l1; i++)
         {
-            // Split by l-1 while looping l times, so the last segment runs past posT to about
-            // 1.11.
             var p = (float)i / l1;
             Gizmos.color = Color.Lerp(colorF, colorT, p);
             Gizmos.DrawLine(Vector3.Lerp(posF, posT, p), Vector3.Lerp(posF, posT, (float)(i + 1) / l1));

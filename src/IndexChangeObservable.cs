@@ -97,9 +97,10 @@ public abstract class IndexChangeObservable<T> : IIndexChangeObservable<T>
         int i = 0;
         while (i < _list.Count)
         {
+            var handler = _list[i];
             try
             {
-                _list[i].Invoke(index, value1, value2);
+                handler.Invoke(index, value1, value2);
             }
             catch (Exception e)
             {
@@ -107,16 +108,11 @@ public abstract class IndexChangeObservable<T> : IIndexChangeObservable<T>
                 Debug.LogError(e);
             }
 
-            // The index moves on only when the count is unchanged; when it changes, the same index
-            // is tried again with the new length. A handler that removes itself lets the next one
-            // slide into its slot and still run.
-            if (length == _list.Count)
+            // The index moves on only while the handler is still in its slot; a handler that removes
+            // itself lets the next one slide into its slot and still run, and one it adds runs last.
+            if (i < _list.Count && _list[i] == handler)
             {
                 i++;
-            }
-            else
-            {
-                length = _list.Count;
             }
         }
     }

@@ -54,7 +54,7 @@ public abstract class LocalStorageList<T> : ILocalStorageList<T>
     /// The key comes from the current count, so "a" gives "a_L_0", "a_L_1" and so on in order.
     /// </summary>
     private void _Add(T value) { _list.Add(CreateLS(_name + "_L_" + _list.Count, value)); }
-    public void Add(T value) { _Add(value); _count.Value = _list.Count; }
+    public void Add(T value) { _Add(_defaultValue); _list[_list.Count - 1].Value = value; _count.Value = _list.Count; }
     /// <summary>
     /// The popped slot is reset to the default, so a later Add at the same index starts from the
     /// default and not from the old value.

@@ -99,27 +99,23 @@ public class Observable<T> : IObservable<T>
     /// </summary>
     protected void Emit(T value1, T value2)
     {
-        int length = _list.Count;
         int i = 0;
         while (i < _list.Count)
         {
+            var handler = _list[i];
             try
             {
-                _list[i].Invoke(value1, value2);
+                handler.Invoke(value1, value2);
             }
             catch (Exception e)
             {
                 Debug.LogError($"[Observable] Emit error with name : {name}, {value2} -> {value1}");
                 Debug.LogError(e);
             }
-            // 列表长度变了就停在原位，让滑进来的处理器也能执行
-            if (length == _list.Count)
+            // 当前处理器还在原位才前进；被移走时停在原位，让滑进来的处理器也能执行
+            if (i < _list.Count && _list[i] == handler)
             {
                 i++;
-            }
-            else
-            {
-                length = _list.Count;
             }
         }
     }

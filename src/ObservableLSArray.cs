@@ -7,8 +7,9 @@ public abstract class ObservableLSArray<T> : ObservableArray<T>, ILocalStorageAr
 
     public ObservableLSArray(int length, string name, T defaultValue) : base(length, name)
     {
-        // Storage is created after the base array, which starts with every element at default(T).
+        // The base array starts at default(T); the saved values then fill it.
         ls = CreateLSA(length, name, defaultValue);
+        for (int i = 0; i < length; i++) _values[i] = ls[i];
     }
 
     public ObservableLSArray(int length, T defaultValue) : base(length)
@@ -16,6 +17,7 @@ public abstract class ObservableLSArray<T> : ObservableArray<T>, ILocalStorageAr
         // This constructor runs after the base one without a name argument, so name is still null
         // when it reaches the storage.
         ls = CreateLSA(length, name, defaultValue);
+        for (int i = 0; i < length; i++) _values[i] = ls[i];
     }
 
     protected abstract ILocalStorageArray<T> CreateLSA(int length, string name, T defaultValue);

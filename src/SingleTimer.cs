@@ -18,11 +18,11 @@ public class SingleTimer
 
     private void OnCpl()
     {
-        // Marked free before the callback runs, so the callback may call Run again.
+        // Marked free and cleared before the callback runs, so the callback may call Run again.
         _timer = -1;
-        _onTimeOut?.Invoke();
-        // Cleared after invoking, which would drop a callback set by a Run made from inside it.
+        var onTimeOut = _onTimeOut;
         _onTimeOut = null;
+        onTimeOut?.Invoke();
     }
 
     public void Dispose()
