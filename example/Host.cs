@@ -54,9 +54,15 @@ namespace BeadSortExample
         public static void Main(string[] args)
         {
             float seconds = args.Length > 0 && float.TryParse(args[0], out var s) ? s : 10;
-            string scene = Array.IndexOf(args, "--fusion") >= 0 ? "FusionDemo" : "index";
+            bool fusion = Array.IndexOf(args, "--fusion") >= 0;
             Host.Setup(Path.Combine(AppContext.BaseDirectory, "PlayerPrefs.json"), true);
-            Host.Start(scene);
+            Host.Start(fusion ? "FusionDemo" : "index");
+            if (fusion)
+            {
+                // 第一帧后点击演示的珠子按钮，进入搬珠玩法
+                Host.Run(Host.FrameTime);
+                GameObject.Find("Test/BeadBtn").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+            }
             Host.Run(seconds);
             System.Console.WriteLine(EngineHost.Dump());
             foreach (var area in UnityEngine.Object.FindObjectsOfType<Area>())

@@ -22,8 +22,8 @@ public class AndroidVibrateCtrler : IVibrateCtrler
         isVibrating = true;
         pattern[1] = ms;
         ajo.Call("PlayVibrate", new object[] { pattern, -1 });
-        // The busy flag is cleared by a timer with no given delay, not after ms.
-        Timer.SetTimeOut(OnVibrateEnd);
+        // The busy flag is cleared once the vibration has run (ms; Timer takes seconds).
+        Timer.SetTimeOut(OnVibrateEnd, ms / 1000f);
     }
     private static void OnVibrateEnd() {
         isVibrating = false;

@@ -78,8 +78,7 @@ namespace BeadSort
         {
             // Set before the scene load so that a restart mid-game is remembered.
             isPlaying.Value = true;
-            // Callbacks are added each time Jump is called and never removed here, so repeated
-            // jumps register duplicate handlers.
+            // Callbacks are added on each jump and removed in OnReturn when control comes back.
             protocol.SetBuildIndex(lvIndex.Value);   //0/1
             protocol.SetFinishCallBack(true, OnFinish);
             protocol.SetLeaveCallBack(true, OnReturn);
@@ -100,6 +99,8 @@ namespace BeadSort
         } 
         void OnReturn(int id)
         {
+            protocol.SetFinishCallBack(false, OnFinish);
+            protocol.SetLeaveCallBack(false, OnReturn);
             GameMgr.Instance.BackFrom_Fkbz();
         } 
 

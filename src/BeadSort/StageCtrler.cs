@@ -47,7 +47,7 @@ namespace BeadSort
                 trailCount = game.data.trailCount,
             };
             // Must come after ctx is built, because the factory reads ctx.curStageIndex and may
-            // overwrite ctx.StagePageName.
+            // overwrite ctx.StagePageName and ctx.EndPanelName.
             bs = BusinessStrategyFactory();
             bs.main = this;
             bs.ctx = ctx;
@@ -124,12 +124,13 @@ namespace BeadSort
         #region 业务策略器的工厂
         BSBase BusinessStrategyFactory()
         {
-            // When the fusion context is valid, the Tgds stage page is used and the trial switch
-            // moves to stage 8. The Fkbz strategy is only considered when the fusion context is
-            // not valid.
+            // When the fusion context is valid, the Tgds stage page and end panel are used and the
+            // trial switch moves to stage 8. The Fkbz strategy is only considered when the fusion
+            // context is not valid.
             if (FusionMgr.Context.isVaild)
             {
                 ctx.StagePageName = UIName.TgdsStagePage;
+                ctx.EndPanelName = UIName.TgdsEndPanel;
                 // This assignment to a static persists for the rest of the process and affects
                 // every later check against switchIndex.
                 TrialSwichBS.switchIndex = 8;
@@ -450,7 +451,7 @@ namespace BeadSort
                     ui = FrameworkFacade<GameMgr>.Instance.ui.ShowPanel(UIName.GuidePanel) as GuidePanel;
                     ui.SetStep1();
                     step = 1;
-                    Timer.SetTimeOut(WaitForVacuumDown, 1);
+                    timer = Timer.SetTimeOut(WaitForVacuumDown, 1);
                     page = FrameworkFacade<GameMgr>.Instance.ui.GetPage<StagePage>(main.ctx.StagePageName);
                     page.vibrateBtn.transform.parent.gameObject.SetActive(false);
                     page.skipBtn.transform.parent.gameObject.SetActive(false);
@@ -477,6 +478,9 @@ namespace BeadSort
             }
 
             int timer;
+            // 关卡销毁（重开、跳出）时停止轮询，关卡页再次显示时重新开始
+            public void Stop() => Timer.ClearTimer(timer);
+
             void WaitForVacuumDown()
             {
                 timer = Timer.SetInterval(Update, .25f);
@@ -601,6 +605,7 @@ namespace BeadSort
 
         void DisposeStage()
         {
+            guide?.Stop();
             try
             {
                 ctrler.Dispose();

@@ -119,9 +119,7 @@ namespace BeadSort
                     {
                         case "AdBtn":
                             UbdaEvents.button.adInToSp.Send(curLv); return;
-                        case "SkinBtn":
-                            // The button object name is SkinBtn, and taps on it are reported as
-                            // skipping the special stage.
+                        case "SkipBtn":
                             UbdaEvents.button.skipSp.Send(curLv); return;
                     }
                     break;
@@ -177,6 +175,8 @@ namespace BeadSort
             switch (e.type)
             {
                 case ADType.Video:
+                    // 只有成功的结果才算成功
+                    if (!e.rsl.isSuccess) break;
                     UbdaEvents.rwVideoAd.success.Send(e.slot);
                     switch (e.slot)
                     {
