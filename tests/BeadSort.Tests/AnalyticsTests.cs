@@ -13,33 +13,15 @@ using Xunit;
 
 namespace BeadSort.Tests
 {
-    public class AnalyticsTests : GameTest, IDisposable
+    public class AnalyticsTests : GameTest
     {
         const string Page = "Canvas/UIRoot/StagePage(Clone)";
 
-        public AnalyticsTests() { ResetUbda(); NewUid(); }
-
-        public new void Dispose()
-        {
-            base.Dispose();
-            ResetUbda();
-        }
+        public AnalyticsTests() { NewUid(); }
 
         // 每次启动一个新 UID（open_id），只读本次发出的请求（上个测试的请求可能晚到）
         static void NewUid() { PlayerPrefs.SetString("UID_S", Guid.NewGuid().ToString("N")); }
 
-        // 分析的静态部分：每个 GameMgr 都往 Sender 和 UIButton 的静态事件上挂处理器，融合模式还给事件名加前缀
-        internal static void ResetUbda()
-        {
-            typeof(Sender).GetField("onUbdaEventSend", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-            UIButton.ec = new EventCenter<UIButton.Event>();
-            foreach (var t in typeof(UbdaEvents).GetNestedTypes().Append(typeof(TopUbdaEvents)))
-                foreach (var f in t.GetFields(BindingFlags.Public | BindingFlags.Static))
-                {
-                    var msg = ((Sender)f.GetValue(null)).msg;
-                    while (msg.lv1e.StartsWith("BS")) { msg.lv1e = msg.lv1e.Substring(2); msg.lv1c = msg.lv1c.Substring(2); }
-                }
-        }
 
         // 本机 BMS 服务器收到的事件 act -> wds，并核对每个请求的表单头和时间 t
         static List<KeyValuePair<string, string>> BmsEvents(int count)
@@ -83,7 +65,7 @@ namespace BeadSort.Tests
             Click(Page + "/OptionBtn");
             Click(Page + "/OptContent/RetryBtn");
             Run(1);
-            FusionTests.FinishStage();
+            FinishStage();
             Run(0.5f);
 
             string[] expected =
@@ -118,7 +100,7 @@ namespace BeadSort.Tests
             Assert.DoesNotContain(BmsEvents(UmengKeys().Count), e => e.Key.Contains("Succ") || e.Key.Contains("success"));
 
             // 第 5 颗星后询问特殊关，它的跳过按钮记为 skipSp
-            FusionTests.FinishStage();
+            FinishStage();
             Run(6);
             Click("Canvas/UIRoot/SpStageAskPanel(Clone)/Box/SkipBtn");
             Assert.Contains("button_skipSp", UmengKeys());

@@ -58,7 +58,7 @@ namespace BeadSort.Tests
                 for (int pass = 1; pass <= 5; pass++)
                 {
                     // 每关之后：结束面板，然后 fkbz 试用面板（按伴生关卡选图）和通关进度；无星级行
-                    StageButtonTests.FinishStage();
+                    FinishStage();
                     Run(5.5f);
                     bar = Game.ui.GetPanel<FkbzTrialPanel>(UIName.FkbzTrialPanel);
                     Assert.False(StarRow);
@@ -89,7 +89,7 @@ namespace BeadSort.Tests
             // 伴生游戏已结束：之后的关卡交给皮肤试用策略，星级行重新显示
             Assert.Equal(FkbzCtrler.State.End, Game.fkbz.state);
             Assert.True(StarRow);
-            StageButtonTests.FinishStage();
+            FinishStage();
             Run(6.5f);
             Assert.Equal(1, Game.data.starCount.Value);
             Assert.False(bar.gameObject.activeSelf);

@@ -10,25 +10,9 @@ using Xunit;
 
 namespace BeadSort.Tests
 {
-    public class FusionTests : GameTest, IDisposable
+    public class FusionTests : GameTest
     {
         const string Page = "Canvas/UIRoot/TgdsStagePage(Clone)";
-
-        // 融合模式给分析事件加的 "BS" 前缀是静态的，测试后去掉
-        public new void Dispose()
-        {
-            base.Dispose();
-            AnalyticsTests.ResetUbda();
-        }
-
-        // 区域收下每颗同色珠子，关卡结束
-        internal static void FinishStage()
-        {
-            var stage = UnityEngine.Object.FindObjectOfType<Stage>();
-            var areas = stage.containerRoot.GetComponentsInChildren<Area>();
-            foreach (var bead in stage.containerRoot.GetComponentsInChildren<Bead>())
-                areas.First(a => a.cfg.color == bead.cfg.color).gameObject.SendMessage("OnTriggerEnter", bead.GetComponent<Collider>());
-        }
 
         [Fact]
         public void The_demo_host_jumps_into_the_bead_game_and_back()

@@ -1,8 +1,11 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using BeadSort;
+using BeadSort.StageLv.Mono;
 using BeadSortExample;
+using UBDA;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -22,6 +25,8 @@ namespace BeadSort.Tests
             FusionMgr.Context.onJumpOut = null;
             typeof(StageCtrler).GetNestedType("TrialSwichBS", BindingFlags.NonPublic)
                 .GetField("switchIndex").SetValue(null, 3);
+            typeof(AndroidVibrateCtrler).GetField("isVibrating", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
+            ResetUbda();
             Host.Setup(null);
             Application.logMessageReceived += OnLog;
         }
@@ -64,5 +69,27 @@ namespace BeadSort.Tests
         }
 
         protected static void SetSave(string key, int value) { PlayerPrefs.SetInt(key, value); }
+
+        // 分析的静态部分：每个 GameMgr 都往 Sender 和 UIButton 的静态事件上挂处理器，融合模式还给事件名加前缀
+        internal static void ResetUbda()
+        {
+            typeof(Sender).GetField("onUbdaEventSend", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+            UIButton.ec = new EventCenter<UIButton.Event>();
+            foreach (var t in typeof(UbdaEvents).GetNestedTypes().Append(typeof(TopUbdaEvents)))
+                foreach (var f in t.GetFields(BindingFlags.Public | BindingFlags.Static))
+                {
+                    var msg = ((Sender)f.GetValue(null)).msg;
+                    while (msg.lv1e.StartsWith("BS")) { msg.lv1e = msg.lv1e.Substring(2); msg.lv1c = msg.lv1c.Substring(2); }
+                }
+        }
+
+        // 区域收下每颗同色珠子（宿主发出的物理消息），关卡结束
+        protected static void FinishStage()
+        {
+            var stage = UnityEngine.Object.FindObjectOfType<Stage>();
+            var areas = stage.containerRoot.GetComponentsInChildren<Area>();
+            foreach (var bead in stage.containerRoot.GetComponentsInChildren<Bead>())
+                areas.First(a => a.cfg.color == bead.cfg.color).gameObject.SendMessage("OnTriggerEnter", bead.colliders[0]);
+        }
     }
 }

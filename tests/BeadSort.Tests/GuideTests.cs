@@ -49,7 +49,7 @@ namespace BeadSort.Tests
             Assert.Equal("把小球分类到相同颜色的区域里吧！", Hint);
 
             // 首个结算面板：引导结束，按钮组回来，选项弹窗仍关闭，横幅显示
-            StageButtonTests.FinishStage();
+            FinishStage();
             Run(0.1f);
             Assert.Null(GameObject.Find(Guide));
             Assert.True(page.skipBtn.transform.parent.gameObject.activeSelf);

@@ -15,12 +15,6 @@ namespace BeadSort.Tests
         const string Page = "Canvas/UIRoot/StagePage(Clone)";
         const string UI = "Canvas/UIRoot/";
 
-        public PanelVibrationTests()
-        {
-            // 忙标记是静态的，上一个测试的震动计时器随重置消失
-            typeof(AndroidVibrateCtrler).GetField("isVibrating", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
-        }
-
         // 每次震动的时长（ms）
         static long[] Lengths() { return SystemUtils.Patterns.Select(p => p[1]).ToArray(); }
 

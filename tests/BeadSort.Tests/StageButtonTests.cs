@@ -27,14 +27,6 @@ namespace BeadSort.Tests
             Assert.Equal(interactable, PageUI.vibrateBtn.interactable);
         }
 
-        // 把每颗珠子送进同色区域
-        internal static void FinishStage()
-        {
-            var areas = StageGo.containerRoot.GetComponentsInChildren<Area>();
-            foreach (var bead in StageGo.containerRoot.GetComponentsInChildren<Bead>())
-                areas.First(a => a.cfg.color == bead.cfg.color).gameObject.SendMessage("OnTriggerEnter", bead.colliders[0]);
-        }
-
         [Fact]
         public void Skip_asks_a_reward_video_then_plays_the_next_stage_without_a_star_and_a_special_stage_returns()
         {
@@ -119,7 +111,6 @@ namespace BeadSort.Tests
         {
             SetSave("curStage_I", 1);
             // 振动忙碌标志是静态的，上一个测试可能留下
-            typeof(AndroidVibrateCtrler).GetField("isVibrating", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
             Launch();
             Click(Opt);
             var img = PageUI.vibrateBtn.targetGraphic;

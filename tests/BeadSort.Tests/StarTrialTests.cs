@@ -52,7 +52,7 @@ namespace BeadSort.Tests
         {
             LaunchWith(1, stars: 4);
             Assert.Equal(4, Lit);
-            StageButtonTests.FinishStage();
+            FinishStage();
             Run(6);
             Assert.Equal(5, Lit);
             Assert.Equal(0, Game.data.starCount.Value);
@@ -70,7 +70,7 @@ namespace BeadSort.Tests
             Assert.True(stage.rotSelf.enabled);
             Assert.False(Find<StagePage>(Page).star5Imgs[0].transform.parent.gameObject.activeSelf);
 
-            StageButtonTests.FinishStage();
+            FinishStage();
             Run(4);
             Assert.Equal(0, Game.data.starCount.Value);
             Assert.Equal(2, Game.data.curStage.Value);
@@ -87,7 +87,7 @@ namespace BeadSort.Tests
         public void The_random_special_stage_stays_across_retries_until_finished_then_is_drawn_anew()
         {
             LaunchWith(1, stars: 4);
-            StageButtonTests.FinishStage();
+            FinishStage();
             Run(6);
             NextPick(0);
             Click(Ask + "/Box/AdBtn");
@@ -101,12 +101,12 @@ namespace BeadSort.Tests
             Assert.True(StageObj.rotSelf.enabled);
 
             // 打完特殊关后，下一次特殊关重新抽取
-            StageButtonTests.FinishStage();
+            FinishStage();
             Run(4);
             Click(End + "/NextBtn");
             Run(3);
             Game.data.starCount.Value = 4;
-            StageButtonTests.FinishStage();
+            FinishStage();
             Run(6);
             NextPick(1);
             Click(Ask + "/Box/AdBtn");
@@ -119,7 +119,7 @@ namespace BeadSort.Tests
         public void From_the_switch_stage_a_full_trial_bar_gives_one_stage_with_the_trial_vacuum()
         {
             LaunchWith(2);
-            StageButtonTests.FinishStage();
+            FinishStage();
             Run(6.5f);
             Assert.Equal(1, Lit);
             Assert.Equal(3, Game.data.curStage.Value);
@@ -131,7 +131,7 @@ namespace BeadSort.Tests
             Assert.Equal(3, Game.stage.usingCfg.index);
             Assert.Equal("Trial(Clone)", VacuumObj.name);
 
-            StageButtonTests.FinishStage();
+            FinishStage();
             Run(6.5f);
             var bar = Find<TrialPanel>(Trial);
             Assert.InRange(bar.fillImg.fillAmount, 0.1f, 0.2f);
@@ -147,7 +147,7 @@ namespace BeadSort.Tests
         public void Trial_fill_rises_from_the_saved_fill_below_the_full_mark_and_resets_after_a_full_bar()
         {
             LaunchWith(4, stars: 4, trial: 3, fill: 0.5f);
-            StageButtonTests.FinishStage();
+            FinishStage();
             Run(6);
             // 拒绝特殊关：试用进度照常上涨
             Click(Ask + "/Box/SkipBtn");
@@ -162,7 +162,7 @@ namespace BeadSort.Tests
 
             Click(End + "/NextBtn");
             Run(4);
-            StageButtonTests.FinishStage();
+            FinishStage();
             Run(6.5f);
             Assert.Equal(1, bar.fillImg.fillAmount);
             Assert.True(bar.trialBtn.gameObject.activeSelf);
