@@ -191,13 +191,14 @@ public class UIMgr : MonoBehaviour
     }
 
     /// <summary>
-    /// A transparent full-screen image above every UI that swallows input while on.
+    /// A transparent full-screen image above the UIs shown so far that swallows input while on;
+    /// panels shown after it (the fake ad dialogs) go above it.
     /// </summary>
     public void SetInputBlock(bool isOn)
     {
         if (!inputBlock)
         {
-            var rt = Tools.AddEmptyFullChild("InputBlock", root);
+            var rt = Tools.AddEmptyFullChild("InputBlock", uiRoot);
             inputBlock = rt.gameObject.AddComponent<Image>();
             inputBlock.color = new Color(0, 0, 0, 0);
         }

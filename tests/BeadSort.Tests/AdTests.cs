@@ -51,7 +51,7 @@ namespace BeadSort.Tests
 
             bool paid = false;
             Game.ad.ShowRewardVideo(AdSlot.RSkipStage, () => paid = true);
-            var block = Find("Canvas/InputBlock");
+            var block = Find("Canvas/UIRoot/InputBlock");
             Assert.Equal("showRewardVideo", Calls().Last());
             Assert.False(bgm.isPlaying);
             Run(0.2f);
@@ -95,7 +95,7 @@ namespace BeadSort.Tests
             LaunchStage1();
             bool paid = false, next = false;
             Game.ad.ShowRewardVideo(AdSlot.RSkipStage, () => paid = true);
-            var block = Find("Canvas/InputBlock");
+            var block = Find("Canvas/UIRoot/InputBlock");
             Run(44.5f);
             Assert.True(block.activeSelf);
             Run(0.6f);
@@ -126,6 +126,8 @@ namespace BeadSort.Tests
             Click(Page + "/BtmBtns/SkipBtn");
             Assert.Equal("不可跳过广告", Find<Text>(Notify + "TitleTxt").text);
             Assert.Equal("观看完毕", Find<Text>(Notify + "OkBtn/OkBtnTxt").text);
+            // 对话框在输入遮挡之上，可以点击
+            Assert.True(Find("Canvas/UIRoot/NotifyPanel(Clone)").transform.GetSiblingIndex() > Find("Canvas/UIRoot/InputBlock").transform.GetSiblingIndex());
             Assert.Equal(1, Game.data.curStage.Value);
             Click(Notify + "OkBtn");
             Assert.Equal(2, Game.data.curStage.Value);
