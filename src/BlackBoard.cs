@@ -2,9 +2,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 
-/// <summary>
-/// Named values shared by key; listeners of a key get (new, old) when its value changes.
-/// </summary>
+// Named values shared by key; listeners of a key get (new, old) when its value changes.
 public class BlackBoard
 {
     Dictionary<string, object> _values = new Dictionary<string, object>();

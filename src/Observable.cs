@@ -3,10 +3,8 @@ using System.Collections.Generic;
 
 using System;
 
-/// <summary>
-/// Holds one value and notifies listeners with (new, old) when it really changes. Set is virtual so
-/// subclasses (ObservableLS) can mirror the value elsewhere.
-/// </summary>
+// Holds one value and notifies listeners with (new, old) when it really changes. Set is virtual so
+// subclasses (ObservableLS) can mirror the value elsewhere.
 public class Observable<T> : IObservable<T>
 {
     public string name;
@@ -93,10 +91,8 @@ public class Observable<T> : IObservable<T>
         }
     }
 
-    /// <summary>
-    /// Handlers may add or remove handlers while being called; a throwing handler is logged and the
-    /// rest still run.
-    /// </summary>
+    // Handlers may add or remove handlers while being called; a throwing handler is logged and the
+    // rest still run.
     protected void Emit(T value1, T value2)
     {
         int i = 0;

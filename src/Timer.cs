@@ -3,10 +3,8 @@ using System.Collections.Generic;
 using System.Text;
 using UnityEngine;
 
-/// <summary>
-/// Frame-driven timers. A callback never runs inside the call that sets it, at the earliest on the
-/// next frame. Ids start at 1 and are never -1, so callers may use -1 (or 0) as "none".
-/// </summary>
+// Frame-driven timers. A callback never runs inside the call that sets it, at the earliest on the
+// next frame. Ids start at 1 and are never -1, so callers may use -1 (or 0) as "none".
 public static class Timer
 {
     static int lastId;
@@ -77,9 +75,7 @@ public static class Timer
         public bool dead;
     }
 
-    /// <summary>
-    /// Host on the DDOL object; the timers live in it, so they go away with it.
-    /// </summary>
+    // Host on the DDOL object; the timers live in it, so they go away with it.
     class Ticker : SingletonMono<Ticker>
     {
         const float EPS = 1e-5f;
@@ -151,9 +147,7 @@ public static class Timer
         }
     }
 
-    /// <summary>
-    /// Records the time between steps and logs them all on Stop.
-    /// </summary>
+    // Records the time between steps and logs them all on Stop.
     public class Stopwatch
     {
         string name;

@@ -4,9 +4,7 @@ using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
 
-/// <summary>
-/// Builds the UI canvas and shows/hides UIs by name. Hierarchy: root/Canvas/UIRoot/&lt;Prefab&gt;(Clone).
-/// </summary>
+// Builds the UI canvas and shows/hides UIs by name. Hierarchy: root/Canvas/UIRoot/<Prefab>(Clone).
 public class UIMgr : MonoBehaviour
 {
     public class Config
@@ -129,9 +127,7 @@ public class UIMgr : MonoBehaviour
         ec.Emit(Event.UI_HIDE, e);
     }
 
-    /// <summary>
-    /// Hides every shown UI, top first, except the fade panel while it runs.
-    /// </summary>
+    // Hides every shown UI, top first, except the fade panel while it runs.
     public void HideAllPanel()
     {
         var names = showing.ToArray();
@@ -190,10 +186,8 @@ public class UIMgr : MonoBehaviour
         ShowPanel(CommonUIName.ChoosePanel, new ChoosePanel.VO { title = title, msg = msg, onYes = onYes, yesBtnInfo = yesBtnInfo, noBtnInfo = noBtnInfo, onNo = onNo });
     }
 
-    /// <summary>
-    /// A transparent full-screen image above the UIs shown so far that swallows input while on;
-    /// panels shown after it (the fake ad dialogs) go above it.
-    /// </summary>
+    // A transparent full-screen image above the UIs shown so far that swallows input while on;
+    // panels shown after it (the fake ad dialogs) go above it.
     public void SetInputBlock(bool isOn)
     {
         if (!inputBlock)
@@ -298,9 +292,7 @@ public class UIMgr : MonoBehaviour
             return txt;
         }
 
-        /// <summary>
-        /// Full-size image as the first child, so it sits under the parent's content; clickable when onClick is given.
-        /// </summary>
+        // Full-size image as the first child, so it sits under the parent's content; clickable when onClick is given.
         public static Image CreateMask(Transform parent, Color color, UnityAction onClick = null)
         {
             var rt = AddEmptyFullChild("Mask", parent);

@@ -6,10 +6,8 @@ using UnityEngine.UI;
 
 namespace I18n
 {
-    /// <summary>
-    /// Sits beside a Text and fills it from the string table Resources/Config/I18n.json
-    /// (key -> format string). An unknown key is shown as the key itself.
-    /// </summary>
+    // Sits beside a Text and fills it from the string table Resources/Config/I18n.json
+    // (key -> format string). An unknown key is shown as the key itself.
     [RequireComponent(typeof(Text))]
     public class I18nText : MonoBehaviour
     {

@@ -2,9 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 
 namespace InputModule {
-    /// <summary>
-    /// Base of the input sources; subclasses call Down/Move/Up and the bound listeners receive them.
-    /// </summary>
+    // Base of the input sources; subclasses call Down/Move/Up and the bound listeners receive them.
     public class InputBase : MonoBehaviour {
         public readonly Listener listener = new Listener();
 
@@ -20,9 +18,7 @@ namespace InputModule {
             listener.OnInputUp(point);
         }
 
-        /// <summary>
-        /// The bound listeners, forwarded to in binding order; binding twice keeps one entry.
-        /// </summary>
+        // The bound listeners, forwarded to in binding order; binding twice keeps one entry.
         public class Listener : IInputListener {
             List<IInputListener> list = new List<IInputListener>();
 

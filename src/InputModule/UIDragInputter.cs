@@ -2,11 +2,9 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 
 namespace InputModule {
-    /// <summary>
-    /// Turns pointer down/drag/up on its UI object (e.g. a full-screen transparent Image) into
-    /// listener calls: down and up give the pointer position, drag gives its delta. One pointer at a
-    /// time.
-    /// </summary>
+    // Turns pointer down/drag/up on its UI object (e.g. a full-screen transparent Image) into
+    // listener calls: down and up give the pointer position, drag gives its delta. One pointer at a
+    // time.
     public class UIDragInputter : InputBase, IPointerDownHandler, IDragHandler, IPointerUpHandler {
         bool isDown;
         int pointerId;

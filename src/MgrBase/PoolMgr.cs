@@ -4,10 +4,8 @@ using UnityEngine;
 
 namespace MgrBase
 {
-    /// <summary>
-    /// Creates component pools under root and keeps them so RecycleAll empties every one. Pools of
-    /// IRecycable components are ComponentPoolR, so the item's OnRecycle runs when it comes back.
-    /// </summary>
+    // Creates component pools under root and keeps them so RecycleAll empties every one. Pools of
+    // IRecycable components are ComponentPoolR, so the item's OnRecycle runs when it comes back.
     public class PoolMgr
     {
         public Transform root;

@@ -3,9 +3,7 @@ using UnityEngine;
 
 namespace PhysicsEx
 {
-    /// <summary>
-    /// Trigger messages routed to overridable handlers.
-    /// </summary>
+    // Trigger messages routed to overridable handlers.
     public class Base : MonoBehaviour
     {
         protected virtual void OnTriggerEnter(Collider other)
