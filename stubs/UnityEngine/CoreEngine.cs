@@ -87,7 +87,7 @@ namespace UnityEngine
             {
                 if (type == typeof(GameObject)) { yield return go; continue; }
                 foreach (var c in go.comps.ToList())
-                    if (!c.destroyed && type.IsInstanceOfType(c) && (!(c is Behaviour b) || b.enabled)) yield return c;
+                    if (!c.destroyed && type.IsInstanceOfType(c)) yield return c;
             }
         }
 
