@@ -18,6 +18,8 @@ namespace BeadSortExample
         public static void Setup(string prefsPath, bool keepPrefs = false)
         {
             EngineHost.Reset(keepPrefs);
+            // 重置销毁了共享的 ddol 对象：像新进程一样，不留指向它的单例
+            if (DDOL.HasInstance) DDOL.Instance.Dispose();
             PlayerPrefs.filePath = prefsPath;
             foreach (var f in Directory.GetFiles(Path.Combine(AppContext.BaseDirectory, "Scenes"), "*.json"))
                 EngineHost.RegisterScene(Path.GetFileNameWithoutExtension(f), f);

@@ -47,21 +47,8 @@ public static class Timer
             loop = loop,
             frame = Time.frameCount,
         };
-        GetTicker().items.Add(item);
+        Ticker.Instance.items.Add(item);
         return item.id;
-    }
-
-    static Ticker GetTicker()
-    {
-        if (!Ticker.HasInstance)
-        {
-            // 共享的 ddol 对象被销毁后（例如整体重置），重新建一个
-            if (DDOL.HasInstance && !DDOL.Instance.go)
-            {
-                DDOL.Instance.Dispose();
-            }
-        }
-        return Ticker.Instance;
     }
 
     class Item
