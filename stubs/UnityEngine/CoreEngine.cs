@@ -378,7 +378,7 @@ namespace UnityEngine
             var map = new Dictionary<object, object>();
             var copy = CopyTree(srcGo, map);
             copy.name = srcGo.name + "(Clone)";
-            foreach (var kv in map.ToList()) if (kv.Key is Component sc) CopyFields(sc, (Component)kv.Value, map);
+            foreach (var kv in map.ToList()) if (kv.Key is Component sc) CopyFieldsOf(sc.GetType(), sc, kv.Value, map, false);
             if (pose != null) { copy.tf.m_LocalPosition = pose.Item1; copy.tf.m_LocalRotation = pose.Item2; }
             if (parent != null)
             {
@@ -430,11 +430,6 @@ namespace UnityEngine
                 go.tf.children.Add(cc.tf);
             }
             return go;
-        }
-
-        static void CopyFields(Component src, Component dst, Dictionary<object, object> map)
-        {
-            CopyFieldsOf(src.GetType(), src, dst, map, false);
         }
 
         internal static bool IsSerialized(FieldInfo f)
