@@ -58,9 +58,7 @@ public abstract class LocalStorageDict<T> : ILocalStorageDict<T>
     #region Enumerator
     System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator()
     {
-        // The non-generic enumerator yields the storage objects themselves, not the values the
-        // generic one yields.
-        return _dict.Values.GetEnumerator();
+        return GetEnumerator();
     }
     public IEnumerator<T> GetEnumerator()
     {

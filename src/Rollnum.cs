@@ -19,12 +19,13 @@ public class Rollnum
     }
 
     /// <summary>
-    /// An inactive text jumps straight to the final value and onEnd is not called.
+    /// An inactive text stops any running roll and jumps straight to the final value; onEnd is not called.
     /// </summary>
     public void Roll(int from, int to, float duration = 1, float interval = 24.0f / 1000.0f)
     {
         if (!txt.gameObject.activeInHierarchy)
         {
+            Stop();
             txt.text = "" + to;
             return;
         }

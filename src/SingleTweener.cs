@@ -24,10 +24,11 @@ public class SingleTweener
 
     void OnCpl()
     {
-        // Cleared before the callback so it may assign a new tween.
+        // Cleared before the callback so it may assign a new tween with its own completion.
         _tn = null;
-        _onCpl?.Invoke();
+        var onCpl = _onCpl;
         _onCpl = null;
+        onCpl?.Invoke();
     }
 
     public void Dispose()

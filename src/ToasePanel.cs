@@ -25,7 +25,8 @@ public class ToasePanel : UIPanelBase {
         timer = Timer.SetTimeOut(HideSelf, vo.time);
     }
     protected override void OnHide(UISwitchEvent e) {
-        // Reset so that a later show does not clear a timer that has already fired.
+        // A hide from outside leaves the timer pending; clear it so it cannot hide the next toast.
+        Timer.ClearTimeOut(timer);
         timer = -1;
     }
 

@@ -127,8 +127,8 @@ namespace BeadSort
             {
                 case ADType.Banner:
                     // Only the hide that brings the count from 1 to 0 hides the banner. Extra
-                    // hides push the count below zero, and then the next show does not display it.
-                    if (showBannerCount-- == 1)
+                    // hides leave the count at zero.
+                    if (showBannerCount > 0 && --showBannerCount == 0)
                     {
                         HideBannerAd();
                     }

@@ -404,9 +404,9 @@ namespace BeadSort
 
             protected override void OnAnimeEnd()
             {
-                // At the switch stage, trailCount is preset to maxTrial so the first trial bar is
+                // From the switch stage on, trailCount is preset to maxTrial so the first trial bar is
                 // full. This strategy then replaces itself with a TrialBS for good.
-                if(ctx.curStageIndex.Value == switchIndex)
+                if(ctx.curStageIndex.Value >= switchIndex)
                 {
                     ctx.trailCount.Value = GlobalConfig.Game.maxTrial;
                     var bs = new TrialBS() { main = main, ctx = ctx };
@@ -465,21 +465,24 @@ namespace BeadSort
                     page.vibrateBtn.transform.parent.gameObject.SetActive(true);
                     page.skipBtn.transform.parent.gameObject.SetActive(true);
                     FrameworkFacade<GameMgr>.Instance.ui.HidePanel(UIName.GuidePanel);
-                    if (curTgl)
-                    {
-                        curTgl.onValueChanged.RemoveListener(OnTglVC);
-                        curTgl = null;
-                    }
+                    Stop();
                     main = null;
                     page = null;
                     ui = null;
-                    Timer.ClearTimer(timer);
                 }
             }
 
             int timer;
-            // 关卡销毁（重开、跳出）时停止轮询，关卡页再次显示时重新开始
-            public void Stop() => Timer.ClearTimer(timer);
+            // 关卡销毁（重开、跳出）时停止轮询并解除开关监听，关卡页再次显示时重新开始
+            public void Stop()
+            {
+                Timer.ClearTimer(timer);
+                if (curTgl)
+                {
+                    curTgl.onValueChanged.RemoveListener(OnTglVC);
+                    curTgl = null;
+                }
+            }
 
             void WaitForVacuumDown()
             {

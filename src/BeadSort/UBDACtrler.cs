@@ -99,6 +99,7 @@ namespace BeadSort
             switch (e.uiOwner.name)
             {
                 case "StagePage(Clone)":
+                case "TgdsStagePage(Clone)":
                     switch (e.btn.gameObject.name)
                     {
                         case "SkipBtn":
@@ -108,6 +109,7 @@ namespace BeadSort
                     }
                     break;
                 case "EndPanel(Clone)":
+                case "TgdsEndPanel(Clone)":
                     switch (e.btn.gameObject.name)
                     {
                         case "NextBtn":

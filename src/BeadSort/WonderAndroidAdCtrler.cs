@@ -114,8 +114,9 @@ namespace BeadSort
             switch (type)
             {
                 case ADType.Banner:
-                    // Only the hide that brings the count to zero hides the banner.
-                    if (showBannerCount-- == 1)
+                    // Only the hide that brings the count to zero hides the banner; a hide with no
+                    // banner shown leaves the count at zero.
+                    if (showBannerCount > 0 && --showBannerCount == 0)
                     {
                         HideBannerAd();
                     }

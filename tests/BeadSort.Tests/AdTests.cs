@@ -160,6 +160,10 @@ namespace BeadSort.Tests
             Assert.True(Unity2Android.BannerVisible);
             Game.ad.HideBannerAd(AdSlot.Banner);
             Assert.False(Unity2Android.BannerVisible);
+            // 多余的隐藏不让计数变负，下一次显示照常
+            Game.ad.HideBannerAd(AdSlot.Banner);
+            Game.ad.ShowBannerAd(AdSlot.Banner);
+            Assert.True(Unity2Android.BannerVisible);
 
             Click(Page + "/BtmBtns/SkipBtn");
             Run(0.2f);
@@ -174,7 +178,7 @@ namespace BeadSort.Tests
             Game.ad.ShowFullScreenVideo(AdSlot.FNextStage, () => next = true);
             Run(0.2f);
             Assert.True(next);
-            Assert.Equal(new[] { "InitCSJSDK", "ShowBanner", "hideBanner", "ShowRewardVideoAd", "ShowRewardVideoAd", "ShowFullScrrenVideoAd" },
+            Assert.Equal(new[] { "InitCSJSDK", "ShowBanner", "hideBanner", "ShowBanner", "ShowRewardVideoAd", "ShowRewardVideoAd", "ShowFullScrrenVideoAd" },
                 Unity2Android.Calls.Select(c => c.Method));
             Assert.Empty(errors);
         }

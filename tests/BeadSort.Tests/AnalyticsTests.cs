@@ -115,6 +115,15 @@ namespace BeadSort.Tests
             Run(5);
             Assert.Equal(new[] { "BSstage_into" }, UmengKeys());
             Assert.Equal(new[] { new KeyValuePair<string, string>("BSstage_into_0", "BS关卡_进入_0") }, BmsEvents(1));
+            // Tgds 页面和结算面板上的按钮也记下
+            Click("Canvas/UIRoot/TgdsStagePage(Clone)/OptionBtn");
+            Click("Canvas/UIRoot/TgdsStagePage(Clone)/OptContent/RetryBtn");
+            Run(3);
+            FinishStage();
+            Run(4);
+            Click("Canvas/UIRoot/TgdsEndPanel(Clone)/NextBtn");
+            Assert.Contains("BSbutton_retry", UmengKeys());
+            Assert.Contains("BSbutton_next", UmengKeys());
             Assert.Empty(errors);
         }
     }

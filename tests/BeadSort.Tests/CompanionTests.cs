@@ -9,7 +9,7 @@ using Xunit;
 
 namespace BeadSort.Tests
 {
-    // 任务 7：伴生游戏（fkbz）的跳转与返回
+    // 伴生游戏（fkbz）的跳转与返回
     public class CompanionTests : GameTest
     {
         const string Page = "Canvas/UIRoot/StagePage(Clone)";
@@ -109,7 +109,8 @@ namespace BeadSort.Tests
             Assert.False(SavedPlaying);
             Assert.Equal("Stage", SceneManager.GetActiveScene().name);
             Assert.Equal(0, Game.stage.usingCfg.index);
-            // 没开过关就离开：Dispose 记下的空引用错误（原有行为，见报告）之外无错误
+            Assert.True(UnionSdkUtils.BannerVisible);
+            // 没开过关就离开：Dispose 记下的空引用错误之外无错误
             Assert.All(errors, e => Assert.Contains("Ctrler.ForceEnd", e));
         }
     }

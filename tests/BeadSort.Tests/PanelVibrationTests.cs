@@ -33,6 +33,14 @@ namespace BeadSort.Tests
             Assert.Equal("二", Find<Text>(UI + "ToasePanel(Clone)/Box/MsgTxt").text);
             Run(0.5f);
             Assert.False(toast.activeSelf);
+            // 从外面隐藏的提示不留计时器：下一条提示显示满时长
+            Game.ui.ShowToase("三", 1);
+            Run(0.5f);
+            Game.ui.HidePanel(CommonUIName.ToasePanel);
+            Run(0.2f);
+            Game.ui.ShowToase("四", 1);
+            Run(0.5f);
+            Assert.True(toast.activeSelf);
 
             string said = null;
             Game.ui.ShowNotify("标题", "内容", "好", () => said = "ok");

@@ -110,7 +110,6 @@ namespace BeadSort.Tests
         public void Vibrate_flips_vibration_and_the_button_colour()
         {
             SetSave("curStage_I", 1);
-            // 振动忙碌标志是静态的，上一个测试可能留下
             Launch();
             Click(Opt);
             var img = PageUI.vibrateBtn.targetGraphic;
@@ -118,6 +117,7 @@ namespace BeadSort.Tests
             Assert.Equal(Color.white, img.color);
             Click(Vibrate);
             Assert.False(PlatformTools.isVibrate);
+            Assert.Equal(0, PlayerPrefs.GetInt("isVibrate_B"));
             Assert.Equal(Color.black, img.color);
             Run(0.1f);
             int n = SystemUtils.Patterns.Count;

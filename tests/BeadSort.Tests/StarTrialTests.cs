@@ -8,7 +8,7 @@ using Xunit;
 
 namespace BeadSort.Tests
 {
-    // 任务 4、5：星级、特殊关、皮肤试用（伴生游戏已结束的存档）
+    // 星级、特殊关、皮肤试用（伴生游戏已结束的存档）
     public class StarTrialTests : GameTest
     {
         const string Page = "Canvas/UIRoot/StagePage(Clone)";
@@ -140,6 +140,19 @@ namespace BeadSort.Tests
             Run(4);
             Assert.Equal(4, Game.stage.usingCfg.index);
             Assert.Equal("Default(Clone)", VacuumObj.name);
+            Assert.Empty(errors);
+        }
+
+        [Fact]
+        public void Skipping_the_switch_stage_still_turns_to_the_trial()
+        {
+            LaunchWith(2);
+            Click(Page + "/BtmBtns/SkipBtn");
+            Run(4);
+            Assert.Equal(3, Game.stage.usingCfg.index);
+            FinishStage();
+            Run(6.5f);
+            Assert.Equal(1, Find<TrialPanel>(Trial).fillImg.fillAmount);
             Assert.Empty(errors);
         }
 

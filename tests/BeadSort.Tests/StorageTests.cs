@@ -50,6 +50,7 @@ namespace BeadSort.Tests
             Assert.Equal(-1, d["x"]);
             d["y"] = 5;
             Assert.Equal(new[] { -1, 5 }, d.ToArray());
+            Assert.Equal(new object[] { -1, 5 }, ((System.Collections.IEnumerable)d).Cast<object>());
             new LocalStorageArrayString("a", 2, "z")[1] = "q";
             var l = new LocalStorageListInt("l");
             l.Add(1);

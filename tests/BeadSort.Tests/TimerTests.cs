@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using BeadSortExample;
+using DG.Tweening;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -68,6 +69,18 @@ namespace BeadSort.Tests
         }
 
         [Fact]
+        public void A_single_tweener_keeps_the_completion_of_a_tween_set_in_its_completion()
+        {
+            var st = new SingleTweener();
+            var tsf = new GameObject("T").transform;
+            int done = 0;
+            st.tween = tsf.DOLocalMoveX(1, 0.1f).OnComplete(() => st.tween = tsf.DOLocalMoveX(2, 0.1f).OnComplete(() => done++));
+            Run(0.5f);
+            Assert.Equal(1, done);
+            Assert.True(st.isFree);
+        }
+
+        [Fact]
         public void Count_down_ticks_each_second_and_times_out_once_after_zero()
         {
             var cd = new CountDownTicker();
@@ -117,9 +130,11 @@ namespace BeadSort.Tests
             Run(1f);
             Assert.Equal(("10", 1), (txt.text, ended));
 
+            // 隐藏的文字：停下正在进行的滚动，直接显示终值
+            roll.Roll(0, 100);
             txt.gameObject.SetActive(false);
             roll.Roll(0, 50);
-            Run(0.5f);
+            Run(1.5f);
             Assert.Equal(("50", 1), (txt.text, ended));
         }
 

@@ -164,11 +164,12 @@ namespace BeadSort.Tests
             test.container = Object.Instantiate(Resources.Load<GameObject>("Prefab/Container/Container3")).GetComponent<Container>();
             test.stagePage = page;
             test.input = input;
+            test.isSpStage = true;
             test.stageIndex = 1;
             Host.Run(3);
 
             Assert.False(GameMgr.HasInstance);
-            Assert.Equal("第2关", page.lvTxt.GetComponent<Text>().text);
+            Assert.Equal("特殊关卡", page.lvTxt.GetComponent<Text>().text);
             Assert.Same(test.vacuum, stage.vacuumRoot.GetComponentInChildren<Vacuum>());
             Assert.Same(test.container, stage.containerRoot.GetComponentInChildren<Container>());
             foreach (var area in test.container.areas)

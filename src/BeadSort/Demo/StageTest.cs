@@ -61,7 +61,7 @@ namespace BeadSort.Demo
 
             // The page runs without a UI manager in this test.
             stagePage.Init((UIMgr)null);
-            stagePage.Show(new UISwitchEvent { data = new StagePage.VO { stageIndex = stageIndex, starCount = 0, } });
+            stagePage.Show(new UISwitchEvent { data = new StagePage.VO { isSpStage = isSpStage, stageIndex = stageIndex, starCount = 0, } });
 
             // Built last, after the data, pool and page exist.
             new Ctrler {

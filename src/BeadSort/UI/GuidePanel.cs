@@ -19,6 +19,7 @@ namespace BeadSort.UI
         public void SetStep1()
         {
             infoTxt.text = $"按住屏幕用瓶子吸球";
+            finger.Show();
             var pos = finger.transform.localPosition;
             var w = transform.GetComponent<RectTransform>().rect.width;
             // Places the finger 200 units inside the right edge; the yoyo then sweeps it to the

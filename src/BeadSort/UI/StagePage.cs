@@ -193,7 +193,7 @@ namespace BeadSort.UI
         // 点击了振动
         private void On_vibrateBtn_Tap()
         {
-            PlatformTools.isVibrate = !PlatformTools.isVibrate;
+            FrameworkFacade<GameMgr>.Instance.data.isVibrate.Value = !PlatformTools.isVibrate;
             vibrateBtn.targetGraphic.color = PlatformTools.isVibrate ? Color.white : Color.black;
         }
     }
