@@ -12,19 +12,16 @@ namespace Stubs.Android
     {
         public string Method;
         public object[] Args;
-        public bool IsStatic;
         public override string ToString() =>
             Method + "(" + string.Join(", ", Args.Select(a => a is Array arr ? "[" + string.Join(",", arr.Cast<object>()) + "]" : a + "")) + ")";
     }
 
-    // A UnitySendMessage the plugin sent; Delivered is false while queued or when no object had the target name.
+    // A UnitySendMessage the plugin sent, queued until its frame.
     public sealed class AndroidMessage
     {
         public string Target;
         public string Method;
         public string Arg;
-        public bool Delivered;
-        public override string ToString() => Target + "." + Method + "(" + Arg + ")" + (Delivered ? "" : " [not delivered]");
     }
 
     public static class AndroidPlugins
@@ -60,8 +57,6 @@ namespace Stubs.Android
             queue.Clear();
         }
 
-        public static IEnumerable<string> ClassNames => plugins.Keys;
-
         // Removes (or restores) a plugin, as on a build without it; reset restores all.
         public static void SetPresent(string className, bool present)
         {
@@ -71,15 +66,13 @@ namespace Stubs.Android
 
         public static bool IsPresent(string className) => plugins.ContainsKey(className) && !absent.Contains(className);
 
-        public static int PendingCount => queue.Count;
-
         internal static Handler Find(string className) => IsPresent(className) ? plugins[className] : null;
 
         internal static Exception NoSuchMethod(string className, bool isStatic, string method) =>
             new Exception("java.lang.NoSuchMethodError: no " + (isStatic ? "static" : "non-static") + " method " + className + "." + method);
 
         // Queues messages to the named object, one per later frame, in order.
-        internal static void Send(List<AndroidMessage> log, string target, string arg, params string[] methods)
+        internal static void Send(string target, string arg, params string[] methods)
         {
             if (!runner)
             {
@@ -91,9 +84,7 @@ namespace Stubs.Android
             foreach (var m in queue) due = Math.Max(due, m.due + 1);
             foreach (var method in methods)
             {
-                var msg = new AndroidMessage { Target = target, Method = method, Arg = arg };
-                log.Add(msg);
-                queue.Add(new Pending { due = due++, msg = msg });
+                queue.Add(new Pending { due = due++, msg = new AndroidMessage { Target = target, Method = method, Arg = arg } });
             }
         }
 
@@ -109,7 +100,6 @@ namespace Stubs.Android
                     Debug.Log("[AndroidPlugins] no object named " + p.msg.Target + " for " + p.msg.Method);
                     continue;
                 }
-                p.msg.Delivered = true;
                 go.SendMessage(p.msg.Method, p.msg.Arg);
             }
         }
@@ -117,12 +107,11 @@ namespace Stubs.Android
         internal static void Tick() => tick++;
 
         // Copies array arguments: callers reuse and change them after the call.
-        internal static AndroidCall Record(List<AndroidCall> log, bool isStatic, string method, object[] args)
+        internal static AndroidCall Record(List<AndroidCall> log, string method, object[] args)
         {
             var call = new AndroidCall
             {
                 Method = method,
-                IsStatic = isStatic,
                 Args = args.Select(a => a is Array arr ? arr.Clone() : a).ToArray(),
             };
             log.Add(call);

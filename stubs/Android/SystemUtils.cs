@@ -25,7 +25,7 @@ namespace Stubs.Android
         {
             if (isStatic || method != "PlayVibrate" || args.Length != 2 || !(args[0] is long[]) || !(args[1] is int))
                 throw AndroidPlugins.NoSuchMethod(className, isStatic, method);
-            var call = AndroidPlugins.Record(Calls, isStatic, method, args);
+            var call = AndroidPlugins.Record(Calls, method, args);
             Patterns.Add((long[])call.Args[0]);
         }
     }

@@ -10,7 +10,6 @@ namespace Stubs.Android
         public const string CallbackObject = "unionSdkCallback";
 
         public static readonly List<AndroidCall> Calls = new List<AndroidCall>();
-        public static readonly List<AndroidMessage> Messages = new List<AndroidMessage>();
         public static bool BannerVisible;
         // How the next reward or interstitial video ends; back to Complete once used.
         public static VideoOutcome NextVideo = VideoOutcome.Complete;
@@ -20,7 +19,6 @@ namespace Stubs.Android
             EngineHost.OnReset += () =>
             {
                 Calls.Clear();
-                Messages.Clear();
                 BannerVisible = false;
                 NextVideo = VideoOutcome.Complete;
             };
@@ -33,7 +31,7 @@ namespace Stubs.Android
             return o;
         }
 
-        private static void Send(params string[] methods) => AndroidPlugins.Send(Messages, CallbackObject, "", methods);
+        private static void Send(params string[] methods) => AndroidPlugins.Send(CallbackObject, "", methods);
 
         internal static void Invoke(string className, bool isStatic, string method, object[] args)
         {
@@ -67,7 +65,7 @@ namespace Stubs.Android
                 default:
                     throw AndroidPlugins.NoSuchMethod(className, isStatic, method);
             }
-            AndroidPlugins.Record(Calls, isStatic, method, args);
+            AndroidPlugins.Record(Calls, method, args);
         }
     }
 }

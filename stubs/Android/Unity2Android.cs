@@ -10,7 +10,6 @@ namespace Stubs.Android
         public const string CallbackObject = "GameEntry";
 
         public static readonly List<AndroidCall> Calls = new List<AndroidCall>();
-        public static readonly List<AndroidMessage> Messages = new List<AndroidMessage>();
         public static bool Initialized;
         public static bool BannerVisible;
         // How the next video ends; back to Complete once used.
@@ -21,7 +20,6 @@ namespace Stubs.Android
             EngineHost.OnReset += () =>
             {
                 Calls.Clear();
-                Messages.Clear();
                 Initialized = false;
                 BannerVisible = false;
                 NextVideo = VideoOutcome.Complete;
@@ -65,9 +63,9 @@ namespace Stubs.Android
                 default:
                     throw AndroidPlugins.NoSuchMethod(className, isStatic, method);
             }
-            AndroidPlugins.Record(Calls, isStatic, method, args);
+            AndroidPlugins.Record(Calls, method, args);
         }
 
-        private static void Send(string arg, string method) => AndroidPlugins.Send(Messages, CallbackObject, arg, method);
+        private static void Send(string arg, string method) => AndroidPlugins.Send(CallbackObject, arg, method);
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for the BMS analytics backend: a local HTTP server that stores what is sent and answers {"code":0}.
+// Stand-in for the BMS analytics backend: a local HTTP server that stores what is sent and answers {"code":0} only to a well-formed save_op_data POST ({"code":1} to other bodies, 404 to other paths).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -6,6 +6,7 @@ using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
+using System.Text.Json;
 using System.Threading;
 using UnityEngine;
 
@@ -15,7 +16,6 @@ namespace Stubs.Bms
     {
         public string Method;
         public string Path;
-        public string Query;
         public string Body;
 
         // The game posts "app_name=..&version=..&open_id=..&platform_name=android&d_data=[...]" without URL-encoding.
@@ -35,8 +35,6 @@ namespace Stubs.Bms
             }
             return null;
         }
-
-        public override string ToString() => Method + " " + Path + Query + " " + Body;
     }
 
     public static class BmsServer
@@ -94,30 +92,22 @@ namespace Stubs.Bms
             }
         }
 
-        public static void Stop()
-        {
-            HttpListener l;
-            lock (gate)
-            {
-                l = listener;
-                listener = null;
-                BaseUrl = null;
-            }
-            if (l != null) l.Close();
-        }
+        private const string SaveOpDataPath = "/common/user_op/save_op_data";
 
-        // Waits (off the frame loop) until at least count requests arrived.
-        public static bool WaitForRequests(int count, int timeoutMs = 5000)
+        // The body is the game's form (see BmsRequest.Field): app_name and open_id present, d_data a JSON array.
+        private static bool IsSaveOpData(BmsRequest request)
         {
-            var end = DateTime.UtcNow.AddMilliseconds(timeoutMs);
-            while (true)
+            if (string.IsNullOrEmpty(request.Field("app_name")) || string.IsNullOrEmpty(request.Field("open_id"))) return false;
+            var dData = request.Field("d_data");
+            if (dData == null) return false;
+            try
             {
-                lock (gate)
-                {
-                    if (requests.Count >= count) return true;
-                }
-                if (DateTime.UtcNow > end) return false;
-                Thread.Sleep(10);
+                using (var doc = JsonDocument.Parse(dData))
+                    return doc.RootElement.ValueKind == JsonValueKind.Array;
+            }
+            catch (JsonException)
+            {
+                return false;
             }
         }
 
@@ -141,10 +131,16 @@ namespace Stubs.Bms
                         body = reader.ReadToEnd();
                     // A base URL ending in "/" plus a path starting with "/" gives "//": treated as one, as common servers do.
                     var path = "/" + ctx.Request.Url.AbsolutePath.TrimStart('/');
+                    var request = new BmsRequest { Method = ctx.Request.HttpMethod, Path = path, Body = body };
                     lock (gate)
-                        requests.Add(new BmsRequest { Method = ctx.Request.HttpMethod, Path = path, Query = ctx.Request.Url.Query, Body = body });
-                    var data = Encoding.UTF8.GetBytes("{\"code\":0}");
-                    ctx.Response.StatusCode = 200;
+                        requests.Add(request);
+                    int status = path == SaveOpDataPath ? 200 : 404;
+                    string answer = status == 404 ? "{\"code\":404,\"msg\":\"not found\"}"
+                        : request.Method != "POST" ? "{\"code\":1,\"msg\":\"POST expected\"}"
+                        : !IsSaveOpData(request) ? "{\"code\":1,\"msg\":\"app_name, open_id and a d_data JSON array expected\"}"
+                        : "{\"code\":0}";
+                    var data = Encoding.UTF8.GetBytes(answer);
+                    ctx.Response.StatusCode = status;
                     ctx.Response.ContentType = "application/json";
                     ctx.Response.ContentLength64 = data.Length;
                     ctx.Response.OutputStream.Write(data, 0, data.Length);

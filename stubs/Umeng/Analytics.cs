@@ -1,4 +1,4 @@
-// Stand-in for the Umeng analytics SDK's Umeng.Analytics: records what it is given.
+// Stand-in for the Umeng analytics SDK's Umeng.Analytics: records the events it is given and whether it was started.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -14,30 +14,23 @@ namespace Umeng
     public static class Analytics
     {
         public static readonly List<UmengEvent> Events = new List<UmengEvent>();
-        public static string AppKey;
-        public static string ChannelId;
         public static bool Started;
-        public static bool LogEnabled;
-        public static bool LogEncryptEnabled;
 
         static Analytics()
         {
             EngineHost.OnReset += () =>
             {
                 Events.Clear();
-                AppKey = ChannelId = null;
-                Started = LogEnabled = LogEncryptEnabled = false;
+                Started = false;
             };
         }
 
-        public static void SetLogEncryptEnabled(bool value) => LogEncryptEnabled = value;
+        public static void SetLogEncryptEnabled(bool value) { }
 
-        public static void SetLogEnabled(bool value) => LogEnabled = value;
+        public static void SetLogEnabled(bool value) { }
 
         public static void StartWithAppKeyAndChannelId(string appKey, string channelId)
         {
-            AppKey = appKey;
-            ChannelId = channelId;
             Started = true;
         }
 

@@ -28,7 +28,6 @@ namespace UnityEngine
         public Material(Material source) { shader = source.shader; m_Color = source.m_Color; mainTexture = source.mainTexture; }
         public Color color { get { return m_Color; } set { m_Color = value; } }
         public void SetColor(string name, Color value) { if (name == "_Color") m_Color = value; colors[name] = value; }
-        public Color GetColor(string name) { return name == "_Color" ? m_Color : colors.TryGetValue(name, out var c) ? c : Color.clear; }
         public void SetFloat(string name, float value) { floats[name] = value; }
         public float GetFloat(string name) { return floats.TryGetValue(name, out var f) ? f : 0; }
     }
@@ -47,7 +46,6 @@ namespace UnityEngine
             }
             set { m_Material = value; }
         }
-        public Material sharedMaterial { get { return material; } set { m_Material = value; } }
         public Bounds bounds { get { return new Bounds(transform.position, transform.lossyScale); } }
     }
     public class MeshRenderer : Renderer { }
@@ -73,18 +71,11 @@ namespace UnityEngine
     public class MeshCollider : Collider { public bool convex; }
     public class CapsuleCollider : Collider { public Vector3 center; public float radius = 0.5f, height = 2; }
 
-    public enum ForceMode { Force, Impulse, VelocityChange, Acceleration }
     public class Rigidbody : Component
     {
-        public Vector3 velocity, angularVelocity;
-        public bool isKinematic, useGravity = true;
+        public Vector3 velocity;
+        public bool isKinematic;
         public float mass = 1, drag, angularDrag = 0.05f;
-        public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
-        {
-            if (mode == ForceMode.VelocityChange) velocity += force;
-            else if (mode == ForceMode.Impulse) velocity += force / mass;
-            else velocity += force / mass * Time.deltaTime;
-        }
     }
 
     // 宿主发送 OnCollisionEnter 时使用
@@ -101,10 +92,9 @@ namespace UnityEngine
     public class Camera : Behaviour
     {
         public bool orthographic;
-        public float orthographicSize = 5, fieldOfView = 60, depth, nearClipPlane = 0.3f, farClipPlane = 1000;
+        public float fieldOfView = 60, depth, nearClipPlane = 0.3f, farClipPlane = 1000;
         public int cullingMask = -1;
         public CameraClearFlags clearFlags = CameraClearFlags.Skybox;
-        public Color backgroundColor = Color.black;
         public static Camera main
         {
             get

@@ -16,6 +16,8 @@ namespace UnityEngine
 
         public static void RegisterScene(string name, string file) { scenes[name] = file; }
         public static void Step(float dt = 1f / 30) { Engine.Step(dt); }
+        // 按下一个 IMGUI 按钮：之后第一个以该文字绘制的 GUI.Button 返回 true 一次
+        public static void PressGUIButton(string text) { GUI.presses.Add(text); }
         public static void Run(float seconds, float dt = 1f / 30)
         {
             int n = Mathf.CeilToInt(seconds / dt - 0.001f);
@@ -333,6 +335,8 @@ namespace UnityEngine
                 if (b.started && b.isActiveAndEnabled) Call(b, "Update");
             foreach (var b in behaviours.ToList())
                 if (b.started && b.isActiveAndEnabled) Call(b, "LateUpdate");
+            foreach (var b in behaviours.ToList())
+                if (b.started && b.isActiveAndEnabled) Call(b, "OnGUI");
             RunCoroutines();
             var due = destroyQueue.Where(p => p.Value <= Time.time + 1e-5f).ToList();
             foreach (var p in due) { destroyQueue.Remove(p); if (p.Key) DestroyNow(p.Key); }
@@ -362,6 +366,7 @@ namespace UnityEngine
             behaviours.Clear();
             coroutines.Clear();
             destroyQueue.Clear();
+            GUI.presses.Clear();
             pendingScene = null;
             activeScene = "";
             Time.time = Time.unscaledTime = Time.realtimeSinceStartup = 0;

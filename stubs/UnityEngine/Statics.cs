@@ -1,7 +1,6 @@
 // Stand-in for Unity's static services (Time, Screen, Application, Debug, Input, SystemInfo, JsonUtility, Physics, Gizmos, GUI, Handheld): plain held values.
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Reflection;
 using System.Text.Json;
 using System.Text.Json.Serialization.Metadata;
@@ -68,24 +67,7 @@ namespace UnityEngine
         public static string identifier { get; set; } = "com.standin.beadsort";
         public static RuntimePlatform platform { get; set; } = RuntimePlatform.Android;
         public static int targetFrameRate { get; set; } = -1;
-        public static bool isEditor { get; set; }
         public static bool isPlaying { get; set; } = true;
-        public static bool quitRequested { get; set; }
-
-        private static string s_PersistentDataPath;
-        public static string persistentDataPath
-        {
-            get
-            {
-                if (s_PersistentDataPath == null)
-                    s_PersistentDataPath = Path.Combine(AppContext.BaseDirectory, "PersistentData");
-                Directory.CreateDirectory(s_PersistentDataPath);
-                return s_PersistentDataPath;
-            }
-            set => s_PersistentDataPath = value;
-        }
-
-        public static void Quit() { quitRequested = true; }
 
         internal static void RaiseLog(string condition, string stackTrace, LogType type)
             => logMessageReceived?.Invoke(condition, stackTrace, type);
@@ -102,10 +84,6 @@ namespace UnityEngine
             => Write(exception == null ? "Null" : exception.GetType().Name + ": " + exception.Message,
                 exception?.StackTrace ?? "", LogType.Exception);
 
-        public static void LogFormat(string format, params object[] args) => Log(string.Format(format, args));
-        public static void LogWarningFormat(string format, params object[] args) => LogWarning(string.Format(format, args));
-        public static void LogErrorFormat(string format, params object[] args) => LogError(string.Format(format, args));
-
         private static string Text(object message) => message == null ? "Null" : message.ToString();
 
         private static void Write(string condition, string stackTrace, LogType type)
@@ -121,44 +99,10 @@ namespace UnityEngine
         }
     }
 
-    // Mouse state set by the host; Down/Up last until EndFrame, which the frame loop calls after Update.
+    // No mouse: the host delivers presses as pointer events, so no button is ever held.
     public static class Input
     {
-        static Input() { EngineHost.OnReset += () => Clear(); }
-
-        private static readonly bool[] held = new bool[3];
-        private static readonly bool[] down = new bool[3];
-        private static readonly bool[] up = new bool[3];
-
-        public static Vector3 mousePosition { get; set; }
-        public static int touchCount { get; set; }
-
-        public static bool GetMouseButton(int button) => InRange(button) && held[button];
-        public static bool GetMouseButtonDown(int button) => InRange(button) && down[button];
-        public static bool GetMouseButtonUp(int button) => InRange(button) && up[button];
-
-        public static void SetMouseButton(int button, bool pressed)
-        {
-            if (!InRange(button) || held[button] == pressed) return;
-            held[button] = pressed;
-            if (pressed) down[button] = true; else up[button] = true;
-        }
-
-        public static void EndFrame()
-        {
-            Array.Clear(down);
-            Array.Clear(up);
-        }
-
-        private static bool InRange(int button) => button >= 0 && button < held.Length;
-
-        private static void Clear()
-        {
-            Array.Clear(held);
-            EndFrame();
-            mousePosition = Vector3.zero;
-            touchCount = 0;
-        }
+        public static bool GetMouseButton(int button) => false;
     }
 
     public static class SystemInfo
@@ -173,8 +117,7 @@ namespace UnityEngine
 
     public static class Handheld
     {
-        public static int vibrateCount { get; private set; }
-        public static void Vibrate() { vibrateCount++; }
+        public static void Vibrate() { }
     }
 
     // Serializes public fields and [SerializeField] private fields, no properties, as Unity's JsonUtility does.
@@ -264,7 +207,8 @@ namespace UnityEngine
 
         public static void Label(Rect position, string text) { }
         public static void Box(Rect position, string text) { }
-        public static bool Button(Rect position, string text) => false;
+        internal static readonly List<string> presses = new List<string>();
+        public static bool Button(Rect position, string text) => presses.Remove(text);
         public static bool Toggle(Rect position, bool value, string text) => value;
         public static string TextField(Rect position, string text) => text;
         public static float HorizontalSlider(Rect position, float value, float leftValue, float rightValue) => value;

@@ -36,8 +36,6 @@ namespace UnityEngine
         public Camera worldCamera;
         public int sortingOrder;
         public bool overrideSorting;
-        public float planeDistance = 100f;
-        public string sortingLayerName = "Default";
     }
 }
 
@@ -61,19 +59,14 @@ namespace UnityEngine.UI
     public class Image : MaskableGraphic
     {
         public enum Type { Simple, Sliced, Tiled, Filled }
-        public enum FillMethod { Horizontal, Vertical, Radial90, Radial180, Radial360 }
 
         [SerializeField] protected Sprite m_Sprite;
         [SerializeField] protected Type m_Type = Type.Simple;
-        [SerializeField] protected FillMethod m_FillMethod = FillMethod.Radial360;
         [SerializeField] protected float m_FillAmount = 1f;
-        [SerializeField] protected bool m_PreserveAspect;
 
         public Sprite sprite { get { return m_Sprite; } set { m_Sprite = value; } }
         public Type type { get { return m_Type; } set { m_Type = value; } }
-        public FillMethod fillMethod { get { return m_FillMethod; } set { m_FillMethod = value; } }
         public float fillAmount { get { return m_FillAmount; } set { m_FillAmount = Math.Clamp(value, 0f, 1f); } }
-        public bool preserveAspect { get { return m_PreserveAspect; } set { m_PreserveAspect = value; } }
 
         // Sizes the rect to the sprite's pixel size.
         public void SetNativeSize()
@@ -202,12 +195,6 @@ namespace UnityEngine.UI
                 if (t != toggle && t && t.isOn) t.isOn = false;
         }
 
-        public bool AnyTogglesOn()
-        {
-            foreach (var t in m_Toggles) if (t && t.isOn) return true;
-            return false;
-        }
-
         internal bool AnyOtherOn(Toggle toggle)
         {
             foreach (var t in m_Toggles) if (t != toggle && t && t.isOn) return true;
@@ -229,8 +216,6 @@ namespace UnityEngine.UI
         [SerializeField] protected float m_Value;
         public SliderEvent onValueChanged = new SliderEvent();
 
-        public float minValue { get { return m_MinValue; } set { m_MinValue = value; Set(m_Value); } }
-        public float maxValue { get { return m_MaxValue; } set { m_MaxValue = value; Set(m_Value); } }
         public virtual float value { get { return m_Value; } set { Set(value); } }
 
         protected virtual void Set(float input)
@@ -260,7 +245,6 @@ namespace UnityEngine.UI
 
     public class Mask : UIBehaviour
     {
-        public bool showMaskGraphic = true;
     }
 
     public class ScrollRect : UIBehaviour
@@ -290,7 +274,6 @@ namespace UnityEngine.UI
     {
         public enum FitMode { Unconstrained, MinSize, PreferredSize }
 
-        public FitMode horizontalFit = FitMode.Unconstrained;
         public FitMode verticalFit = FitMode.Unconstrained;
     }
 }

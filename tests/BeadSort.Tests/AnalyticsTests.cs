@@ -86,6 +86,19 @@ namespace BeadSort.Tests
         }
 
         [Fact]
+        public void A_batch_the_server_refuses_is_posted_again_up_to_five_times()
+        {
+            SetSave("curStage_I", 1);
+            Launch(1);
+            // 错误文字里的引号让 d_data 不是合法的 JSON 数组，服务器回非 0 的 code
+            Sender.SendError("say \"hi\"");
+            Func<int> tries = () => BmsServer.Requests.Count(r => r.Field("open_id") == Game.data.UID.Value && r.Body.Contains("say"));
+            for (var end = DateTime.UtcNow.AddSeconds(5); tries() < 5 && DateTime.UtcNow < end; ) Thread.Sleep(10);
+            Thread.Sleep(200);
+            Assert.Equal(5, tries());
+        }
+
+        [Fact]
         public void Taps_match_by_owner_and_button_a_failed_video_is_no_success_and_fusion_prefixes_BS()
         {
             SetSave("curStage_I", 1);

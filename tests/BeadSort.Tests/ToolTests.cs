@@ -74,8 +74,6 @@ namespace BeadSort.Tests
             public string[] Rows { get { return datas.Select(d => d.name + "|" + d.typeFullName).ToArray(); } }
             public Rect RowRect(int i) { return datas[i].rect; }
             public Rect CtrlRect(int i) { return datas[i].cpmRect; }
-            public void Restart() { Restart(c); }
-            public void Draw() { show = true; OnGUI(); }
         }
 
         [Fact]
@@ -92,7 +90,6 @@ namespace BeadSort.Tests
             Assert.Equal(new Rect(37.5f, 93.75f, 318.75f, 37.5f), opt.RowRect(0));
             Assert.Equal(new Rect(393.75f, 93.75f, 318.75f, 37.5f), opt.CtrlRect(0));
             Assert.Equal(93.75f + 56.25f * 5, opt.RowRect(5).y);
-            opt.Draw();
             // 超出屏幕时行移入滚动视图坐标（去掉左边距和两个上边距）
             Screen.height = 300;
             try
@@ -100,13 +97,18 @@ namespace BeadSort.Tests
                 var sv = new GameObject("Sv").AddComponent<Opt>();
                 EngineHost.Step(Host.FrameTime);
                 Assert.Equal(new Rect(0, 18.75f, 318.75f, 37.5f), sv.RowRect(0));
-                sv.Draw();
+                Object.Destroy(sv.gameObject);
             }
             finally { Screen.height = 1334; }
 
             opt.Config.count = 7;
             opt.Config.inner.speed = 3;
-            opt.Restart();
+            // 菜单关着时只画 Option：按 Restart 不起作用，打开菜单后才重开场景
+            EngineHost.PressGUIButton("Restart");
+            EngineHost.Step(Host.FrameTime);
+            Assert.Null(DemoOption<Cfg>.gConfig);
+            EngineHost.PressGUIButton("Option");
+            EngineHost.Step(Host.FrameTime);
             Assert.Same(opt.Config, DemoOption<Cfg>.gConfig);
             EngineHost.Step(Host.FrameTime);
             Assert.True(opt == null);
