@@ -66,8 +66,6 @@ public static class Timer
     class Ticker : SingletonMono<Ticker>
     {
         const float EPS = 1e-5f;
-        // 追赶的上限，避免一帧里无限触发
-        const int MAX_CATCH_UP = 100;
 
         public readonly List<Item> items = new List<Item>();
 
@@ -100,13 +98,12 @@ public static class Timer
                     Fire(t);
                     continue;
                 }
-                int n = 0;
                 while (!t.dead && t.elapsed + EPS >= t.delay)
                 {
                     t.elapsed -= t.delay;
                     Fire(t);
                     // 间隔为 0 时每帧一次
-                    if (t.delay <= 0 || ++n >= MAX_CATCH_UP)
+                    if (t.delay <= 0)
                     {
                         t.elapsed = 0;
                         break;

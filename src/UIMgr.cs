@@ -26,7 +26,6 @@ public class UIMgr : MonoBehaviour
     public enum Event
     {
         UI_SHOW,
-        UI_HIDE,
     }
 
     const int UI_LAYER = 5;
@@ -124,7 +123,6 @@ public class UIMgr : MonoBehaviour
                 ui.gameObject.SetActive(false);
             }
         }
-        ec.Emit(Event.UI_HIDE, e);
     }
 
     // Hides every shown UI, top first, except the fade panel while it runs.

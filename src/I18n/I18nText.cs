@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using LitJson;
 using UnityEngine;
@@ -32,16 +31,7 @@ namespace I18n
                 return key;
             }
             if (args == null || args.Length == 0) return fmt;
-            try
-            {
-                return string.Format(fmt, args);
-            }
-            catch (FormatException e)
-            {
-                Debug.LogError($"[I18n] bad format for key {key} : {fmt}");
-                Debug.LogError(e);
-                return fmt;
-            }
+            return string.Format(fmt, args);
         }
 
         // 第一次用到时读表
@@ -58,8 +48,7 @@ namespace I18n
             var jd = JsonMapper.ToObject(ta.text);
             foreach (var key in jd.Keys)
             {
-                var v = jd[key];
-                table[key] = v.IsString ? (string)v : v.ToJson();
+                table[key] = (string)jd[key];
             }
         }
     }

@@ -23,7 +23,6 @@ namespace InputModule {
             List<IInputListener> list = new List<IInputListener>();
 
             public void Listen(bool isOn, IInputListener l) {
-                if(l == null) return;
                 if(isOn) {
                     if(!list.Contains(l)) list.Add(l);
                 } else {

@@ -25,7 +25,6 @@ namespace MgrBase
             if (dict == null) dict = new Dictionary<string, IObjectPool<T>>();
             var group = new GameObject(name).transform;
             group.SetParent(root, false);
-            if (pfbs == null) return;
             foreach (var kv in pfbs)
             {
                 var pool = NewPool<T>(kv.Value, group, kv.Key);
@@ -44,10 +43,6 @@ namespace MgrBase
 
         IObjectPool<T> NewPool<T>(GameObject pfb, Transform parent, string name) where T : Component
         {
-            if (!pfb)
-            {
-                Debug.LogError($"[PoolMgr] prefab of pool '{name}' is missing.");
-            }
             if (typeof(IRecycable).IsAssignableFrom(typeof(T)))
             {
                 // ComponentPoolR 需要 T : IRecycable，这里只能按类型构造

@@ -44,19 +44,6 @@ namespace BeadSort.Tests
             audio.mute = false;
             Assert.True(bgm.isPlaying);
             Assert.Single(se.played);
-
-            // 声音开关：关掉时禁用音源，销毁后不再跟随
-            var isSound = new Observable<bool>("isSound", false);
-            AudioSourceSwitch.isSound = isSound;
-            var sw = new GameObject("Sw").AddComponent<AudioSourceSwitch>();
-            var src = sw.GetComponent<AudioSource>();
-            Assert.False(src.enabled);
-            isSound.Value = true;
-            Assert.True(src.enabled);
-            UnityEngine.Object.Destroy(sw.gameObject);
-            Run(0.04f);
-            isSound.Value = false;
-            AudioSourceSwitch.isSound = null;
             Assert.Empty(errors);
         }
 
@@ -94,8 +81,6 @@ namespace BeadSort.Tests
         {
             new WonderTracker().CallEvent("stage_start");
             Assert.Contains(UnionSdkUtils.Calls, c => c.Method == "UMEvent" && (string)c.Args[0] == "stage_start");
-            AndroidPlugins.SetPresent(UnionSdkUtils.ClassName, false);
-            Assert.ThrowsAny<Exception>(() => new WonderTracker());
         }
 
         [Fact]

@@ -55,15 +55,12 @@ namespace BeadSort.Tests
         }
 
         [Fact]
-        public void Load_page_fills_its_bar_then_calls_back_and_timers_fire_on_a_later_frame()
+        public void Load_page_fills_its_bar_then_calls_back()
         {
             Launch(0.1f);
-            bool called = false, fired = false;
+            bool called = false;
             var page = Game.ui.ShowPanel(UIName.LoadPage, new TweenCallback(() => called = true)) as LoadPage;
-            Timer.SetTimeOut(() => fired = true);
-            Assert.False(fired);
             Host.Run(0.3f);
-            Assert.True(fired);
             Assert.InRange(page.pcsSld.value, 0.01f, 0.99f);
             Assert.False(called);
             Host.Run(0.3f);

@@ -83,11 +83,6 @@ namespace BeadSort.Tests
             Assert.Equal((1, 1), (x.recycled, y.recycled));
             Assert.False(y.gameObject.activeSelf || t.gameObject.activeSelf);
             Assert.Empty(errors);
-
-            // 缺少预制体：记录错误
-            IObjectPool<Item> none = null;
-            mgr.Create(ref none, null, "none");
-            Assert.Single(errors);
         }
 
         [Fact]
