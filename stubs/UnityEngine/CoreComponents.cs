@@ -15,21 +15,16 @@ namespace UnityEngine
         public Texture2D texture = new Texture2D(1, 1);
         public Rect rect { get { return new Rect(0, 0, texture.width, texture.height); } }
     }
-    public class AudioClip : Object { public float length; }
+    public class AudioClip : Object { }
 
     public class Material : Object
     {
         [SerializeField] Color m_Color = Color.white;
         public Shader shader;
         public Texture mainTexture;
-        public readonly Dictionary<string, Color> colors = new Dictionary<string, Color>();
-        public readonly Dictionary<string, float> floats = new Dictionary<string, float>();
         public Material(Shader shader) { this.shader = shader; }
-        public Material(Material source) { shader = source.shader; m_Color = source.m_Color; mainTexture = source.mainTexture; }
         public Color color { get { return m_Color; } set { m_Color = value; } }
-        public void SetColor(string name, Color value) { if (name == "_Color") m_Color = value; colors[name] = value; }
-        public void SetFloat(string name, float value) { floats[name] = value; }
-        public float GetFloat(string name) { return floats.TryGetValue(name, out var f) ? f : 0; }
+        public void SetColor(string name, Color value) { if (name == "_Color") m_Color = value; }
     }
 
     public class Renderer : Component
@@ -54,7 +49,6 @@ namespace UnityEngine
     {
         public bool enabled = true;
         public bool isTrigger;
-        public Rigidbody attachedRigidbody { get { return GetComponentInParent<Rigidbody>(); } }
         public virtual Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
     }
     public class BoxCollider : Collider
@@ -68,14 +62,14 @@ namespace UnityEngine
         public Vector3 center;
         public float radius = 0.5f;
     }
-    public class MeshCollider : Collider { public bool convex; }
+    public class MeshCollider : Collider { }
     public class CapsuleCollider : Collider { public Vector3 center; public float radius = 0.5f, height = 2; }
 
     public class Rigidbody : Component
     {
         public Vector3 velocity;
         public bool isKinematic;
-        public float mass = 1, drag, angularDrag = 0.05f;
+        public float mass = 1;
     }
 
     // 宿主发送 OnCollisionEnter 时使用
@@ -84,7 +78,6 @@ namespace UnityEngine
         public Collider collider { get; }
         public GameObject gameObject { get { return collider.gameObject; } }
         public Transform transform { get { return collider.transform; } }
-        public Rigidbody rigidbody { get { return collider.attachedRigidbody; } }
         public Collision(Collider collider) { this.collider = collider; }
     }
 
@@ -92,7 +85,7 @@ namespace UnityEngine
     public class Camera : Behaviour
     {
         public bool orthographic;
-        public float fieldOfView = 60, depth, nearClipPlane = 0.3f, farClipPlane = 1000;
+        public float depth;
         public int cullingMask = -1;
         public CameraClearFlags clearFlags = CameraClearFlags.Skybox;
         public static Camera main

@@ -323,10 +323,7 @@ namespace UnityEngine
         internal static void Step(float dt)
         {
             Time.deltaTime = dt;
-            Time.unscaledDeltaTime = dt;
             Time.time += dt;
-            Time.unscaledTime += dt;
-            Time.realtimeSinceStartup += dt;
             Time.frameCount++;
             if (pendingScene != null) LoadPendingScene();
             foreach (var b in behaviours.ToList())
@@ -369,7 +366,7 @@ namespace UnityEngine
             GUI.presses.Clear();
             pendingScene = null;
             activeScene = "";
-            Time.time = Time.unscaledTime = Time.realtimeSinceStartup = 0;
+            Time.time = 0;
             Time.frameCount = 0;
             Resources.ClearCache();
         }

@@ -9,7 +9,6 @@ namespace UnityEngine
 {
     public enum HideFlags { None = 0, HideAndDontSave = 61 }
     public enum Space { World, Self }
-    public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
 
     public class Object
     {
@@ -146,7 +145,6 @@ namespace UnityEngine
 
         public void SendMessage(string methodName) { SendMessage(methodName, null); }
         public void SendMessage(string methodName, object value) { Engine.SendMessage(this, methodName, value); }
-        public void SendMessage(string methodName, object value, SendMessageOptions options) { Engine.SendMessage(this, methodName, value); }
 
         public static GameObject Find(string name) { return Engine.Find(name); }
         public static GameObject FindWithTag(string tag) { return Engine.FindByTag(tag); }
@@ -192,8 +190,6 @@ namespace UnityEngine
     public class MonoBehaviour : Behaviour
     {
         public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, routine); }
-        public void StopCoroutine(Coroutine routine) { Engine.StopCoroutine(this, routine, null); }
-        public void StopCoroutine(IEnumerator routine) { Engine.StopCoroutine(this, null, routine); }
     }
 
     public class YieldInstruction { }
@@ -377,26 +373,6 @@ namespace UnityEngine
                 else if (m_SizeDelta.x == 0 && m_SizeDelta.y == 0) { w = Screen.width; h = Screen.height; }
                 else { w = m_SizeDelta.x; h = m_SizeDelta.y; }
                 return new Rect(-m_Pivot.x * w, -m_Pivot.y * h, w, h);
-            }
-        }
-        public Vector2 offsetMin
-        {
-            get { return anchoredPosition - Vector2.Scale(m_SizeDelta, m_Pivot); }
-            set
-            {
-                var max = offsetMax;
-                m_SizeDelta = max - value;
-                anchoredPosition = value + Vector2.Scale(m_SizeDelta, m_Pivot);
-            }
-        }
-        public Vector2 offsetMax
-        {
-            get { return anchoredPosition + Vector2.Scale(m_SizeDelta, Vector2.one - m_Pivot); }
-            set
-            {
-                var min = offsetMin;
-                m_SizeDelta = value - min;
-                anchoredPosition = min + Vector2.Scale(m_SizeDelta, m_Pivot);
             }
         }
     }

@@ -13,19 +13,12 @@ namespace UnityEngine
         static Time() { EngineHost.OnReset += () => Clear(); }
 
         public static float deltaTime { get; set; }
-        public static float unscaledDeltaTime { get; set; }
         public static float time { get; set; }
-        public static float unscaledTime { get; set; }
-        public static float realtimeSinceStartup { get; set; }
-        public static float fixedDeltaTime { get; set; } = 0.02f;
-        public static float timeScale { get; set; } = 1f;
         public static int frameCount { get; set; }
 
         private static void Clear()
         {
-            deltaTime = unscaledDeltaTime = time = unscaledTime = realtimeSinceStartup = 0f;
-            fixedDeltaTime = 0.02f;
-            timeScale = 1f;
+            deltaTime = time = 0f;
             frameCount = 0;
         }
     }
