@@ -64,7 +64,7 @@ namespace Stubs.Android
             else absent.Add(className);
         }
 
-        public static bool IsPresent(string className) => plugins.ContainsKey(className) && !absent.Contains(className);
+        static bool IsPresent(string className) => plugins.ContainsKey(className) && !absent.Contains(className);
 
         internal static Handler Find(string className) => IsPresent(className) ? plugins[className] : null;
 

@@ -43,7 +43,7 @@ namespace Stubs.Bms
         private static readonly List<BmsRequest> requests = new List<BmsRequest>();
         private static HttpListener listener;
 
-        public static string BaseUrl { get; private set; }
+        private static string baseUrl;
 
         static BmsServer()
         {
@@ -65,7 +65,7 @@ namespace Stubs.Bms
         {
             lock (gate)
             {
-                if (listener != null) return BaseUrl;
+                if (listener != null) return baseUrl;
                 for (int attempt = 0; ; attempt++)
                 {
                     var probe = new TcpListener(IPAddress.Loopback, 0);
@@ -85,7 +85,7 @@ namespace Stubs.Bms
                         continue;
                     }
                     listener = l;
-                    BaseUrl = url;
+                    baseUrl = url;
                     new Thread(() => Serve(l)) { IsBackground = true, Name = "BmsServer" }.Start();
                     return url;
                 }

@@ -207,7 +207,7 @@ namespace UnityEngine
             Walk(go, g => true, g =>
             {
                 foreach (var c in g.comps.ToList())
-                    if (c is Behaviour b) { DisableBehaviour(b); if (b is MonoBehaviour mb) StopCoroutine(mb, null, null); }
+                    if (c is Behaviour b) { DisableBehaviour(b); if (b is MonoBehaviour mb) StopCoroutines(mb); }
             });
         }
 
@@ -242,7 +242,7 @@ namespace UnityEngine
                 if (!c.go.isAsset)
                 {
                     DisableBehaviour(b);
-                    if (b is MonoBehaviour mb) StopCoroutine(mb, null, null);
+                    if (b is MonoBehaviour mb) StopCoroutines(mb);
                     if (b.awoken) Call(b, "OnDestroy");
                 }
                 behaviours.Remove(b);
@@ -272,10 +272,10 @@ namespace UnityEngine
             Advance(co);
             return co;
         }
-        internal static void StopCoroutine(MonoBehaviour owner, Coroutine co, IEnumerator routine)
+        internal static void StopCoroutines(MonoBehaviour owner)
         {
             foreach (var c in coroutines)
-                if (c.owner == (object)owner && (co == null && routine == null || c == co || c.routine == routine)) c.done = true;
+                if (c.owner == (object)owner) c.done = true;
             coroutines.RemoveAll(c => c.done);
         }
         static bool Ready(Coroutine co)
@@ -366,7 +366,7 @@ namespace UnityEngine
             GUI.presses.Clear();
             pendingScene = null;
             activeScene = "";
-            Time.time = 0;
+            Time.time = Time.deltaTime = 0;
             Time.frameCount = 0;
             Resources.ClearCache();
         }

@@ -7,20 +7,12 @@ using System.Text.Json.Serialization.Metadata;
 
 namespace UnityEngine
 {
-    // The host's frame loop sets these.
+    // The host's frame loop sets these, and the engine reset zeroes them.
     public static class Time
     {
-        static Time() { EngineHost.OnReset += () => Clear(); }
-
         public static float deltaTime { get; set; }
         public static float time { get; set; }
         public static int frameCount { get; set; }
-
-        private static void Clear()
-        {
-            deltaTime = time = 0f;
-            frameCount = 0;
-        }
     }
 
     public static class Screen
