@@ -33,6 +33,8 @@ public static class HTTP {
         request.Timeout = 5000;
         request.Method = "POST";
         request.ContentType = "application/x-www-form-urlencoded";
+        request.AutomaticDecompression =
+            DecompressionMethods.GZip | DecompressionMethods.Deflate;
         byte[] data = Encoding.UTF8.GetBytes(postData);
         request.ContentLength = data.Length;
         string result,encoding;
@@ -44,9 +46,8 @@ public static class HTTP {
         var response = (await request.GetResponseAsync()) as HttpWebResponse;
         
 
-        // ContentEncoding holds the transfer encoding such as gzip, not a charset. A value like
-        // that would be passed to Encoding.GetEncoding.
-        encoding = response.ContentEncoding;
+        // The charset comes from the Content-Type; a gzip or deflate body is unpacked first.
+        encoding = response.CharacterSet;
         if(encoding == null || encoding.Length < 1) {
             encoding = "UTF-8"; //默认编码  
         }
@@ -81,6 +82,8 @@ public static class HTTP {
         request.Method = "POST";
 
         request.ContentType = "application/x-www-form-urlencoded";
+        request.AutomaticDecompression =
+            DecompressionMethods.GZip | DecompressionMethods.Deflate;
         byte[] data = Encoding.UTF8.GetBytes(postData);
         request.ContentLength = data.Length;
         string result, encoding;
@@ -89,7 +92,7 @@ public static class HTTP {
             writer.Close();
         }
         var response = request.GetResponse() as HttpWebResponse;
-        encoding = response.ContentEncoding;
+        encoding = response.CharacterSet;
         if(encoding == null || encoding.Length < 1) {
             encoding = "UTF-8"; //默认编码  
         }
@@ -111,6 +114,8 @@ public static class HTTP {
         request.Method = "POST";
 
         request.ContentType = "application/x-www-form-urlencoded";
+        request.AutomaticDecompression =
+            DecompressionMethods.GZip | DecompressionMethods.Deflate;
         byte[] data = Encoding.UTF8.GetBytes(postData);
         request.ContentLength = data.Length;
         string result, encoding;
@@ -119,7 +124,7 @@ public static class HTTP {
             writer.Close();
         }
         var response = await request.GetResponseAsync() as HttpWebResponse;
-        encoding = response.ContentEncoding;
+        encoding = response.CharacterSet;
         if(encoding == null || encoding.Length < 1) {
             encoding = "UTF-8"; //默认编码  
         }

@@ -101,8 +101,8 @@ public class UIButton : Button
 
 
     /// <summary>
-    /// Returns the ancestor that is a direct child of UIRoot, or null when the button is not under
-    /// UIRoot.
+    /// Returns the UI that owns the button: the ancestor two levels below UIRoot (the UI manager's
+    /// root, whose "UIRoot" child holds the UIs), or null when the button is not under UIRoot.
     /// </summary>
     private GameObject GetUIOwner()
     {
@@ -120,8 +120,8 @@ public class UIButton : Button
             stack.Push(transform);
         }
 
-        // The stack top is the topmost ancestor below UIRoot; a button directly under UIRoot
-        // leaves it empty and this throws.
+        // The stack top is the UI container directly below UIRoot; the next one is the UI. A button
+        // directly under the container leaves it empty and this throws.
         stack.Pop();
 
         return stack.Pop().gameObject;

@@ -196,6 +196,8 @@ namespace BeadSort
             {
                 Log("[ShowRewardVideoAd][error]");
                 Debug.LogError(ex);
+                // The SDK did not start the video, so the waiting caller gets a failure now.
+                OnVideoAdResult(new ADResult() { isSuccess = false, failReason = ADFailReason.Error });
             }
         }
 
@@ -210,18 +212,22 @@ namespace BeadSort
             {
                 Log("[ShowFullScrrenVideoAd][error]");
                 Debug.LogError(ex);
+                // The SDK did not start the video, so the waiting caller gets a failure now.
+                OnVideoAdResult(new ADResult() { isSuccess = false, failReason = ADFailReason.Error });
             }
         }
 
         void OnVideoAdResult(ADResult rsl)
         {
             Log("[OnVideoAdResult] " + rsl.isSuccess + ", " + rsl.failReason + ", " + (onVideoResult == null));
-            if (onVideoResult != null)
-            {
-                onVideoResult(rsl);
-            }
-            // The callback is cleared after one result, so a repeated SDK result is only logged.
+            // Cleared before the call, so a repeated SDK result is only logged and the callback
+            // may ask for another video.
+            var onResult = onVideoResult;
             onVideoResult = null;
+            if (onResult != null)
+            {
+                onResult(rsl);
+            }
         }
 
     }

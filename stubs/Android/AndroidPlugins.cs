@@ -6,7 +6,7 @@ using UnityEngine;
 
 namespace Stubs.Android
 {
-    public enum VideoOutcome { Complete, Fail, CloseEarly }
+    public enum VideoOutcome { Complete, Fail, CloseEarly, Throw }
 
     public sealed class AndroidCall
     {

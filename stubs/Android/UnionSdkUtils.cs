@@ -28,6 +28,8 @@ namespace Stubs.Android
         {
             var o = NextVideo;
             NextVideo = VideoOutcome.Complete;
+            // A video the SDK cannot start throws back into the caller, as a Java exception does.
+            if (o == VideoOutcome.Throw) throw new System.Exception("java.lang.IllegalStateException: video not ready");
             return o;
         }
 

@@ -88,6 +88,28 @@ namespace BeadSort.Tests
         }
 
         [Fact]
+        public void A_video_the_SDK_cannot_start_fails_at_once_and_a_result_callback_may_ask_for_the_next_video()
+        {
+            LaunchStage1();
+            bool paid = false, next = false;
+            UnionSdkUtils.NextVideo = VideoOutcome.Throw;
+            Game.ad.ShowRewardVideo(AdSlot.RSkipStage, () => paid = true);
+            Assert.Null(GameObject.Find("Canvas/UIRoot/InputBlock"));
+            Assert.Equal(Retry, Toast());
+            UnionSdkUtils.NextVideo = VideoOutcome.Throw;
+            Game.ad.ShowFullScreenVideo(AdSlot.FNextStage, () => next = true);
+            Assert.True(next);
+
+            // 激励视频的成功回调里接着要全屏视频，它的结果照常送达
+            next = false;
+            Game.ad.ShowRewardVideo(AdSlot.RSkipStage, () => Game.ad.ShowFullScreenVideo(AdSlot.FNextStage, () => next = true));
+            Run(0.4f);
+            Assert.True(next);
+            Assert.False(paid);
+            Assert.Equal(2, errors.Count);
+        }
+
+        [Fact]
         public void Unanswered_video_times_out_after_45s_and_late_or_older_results_are_ignored()
         {
             // 假弹窗等用户作答，不作答即等于 SDK 没有回应
@@ -181,6 +203,16 @@ namespace BeadSort.Tests
             Assert.Equal(new[] { "InitCSJSDK", "ShowBanner", "hideBanner", "ShowBanner", "ShowRewardVideoAd", "ShowRewardVideoAd", "ShowFullScrrenVideoAd" },
                 Unity2Android.Calls.Select(c => c.Method));
             Assert.Empty(errors);
+
+            // 插件缺失时初始化失败，视频调用出错即刻回失败，不等 45 秒超时
+            AndroidPlugins.SetPresent(Unity2Android.ClassName, false);
+            PlatformTools.InitAD(new CSJCtrler());
+            Game.ad.ShowRewardVideo(AdSlot.RSkipStage, () => paid = true);
+            Assert.Null(GameObject.Find("Canvas/UIRoot/InputBlock"));
+            next = false;
+            Game.ad.ShowFullScreenVideo(AdSlot.FNextStage, () => next = true);
+            Assert.True(next);
+            Assert.False(paid);
         }
 
         [Fact]

@@ -1,9 +1,15 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
+using System.IO.Compression;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using System.Reflection;
+using System.Text;
 using System.Text.Json;
 using System.Threading;
+using System.Threading.Tasks;
 using BeadSortExample;
 using Stubs.Android;
 using Stubs.Bms;
@@ -96,6 +102,36 @@ namespace BeadSort.Tests
             for (var end = DateTime.UtcNow.AddSeconds(5); tries() < 5 && DateTime.UtcNow < end; ) Thread.Sleep(10);
             Thread.Sleep(200);
             Assert.Equal(5, tries());
+        }
+
+        [Fact]
+        public void Posts_read_a_gzip_reply_in_the_charset_of_its_content_type()
+        {
+            // 总是 gzip 压缩回复的服务器：三种 Post 都解压后按 Content-Type 的 charset 读
+            const string reply = "{\"code\":0,\"msg\":\"好\"}";
+            var probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            var url = $"http://127.0.0.1:{((IPEndPoint)probe.LocalEndpoint).Port}/";
+            probe.Stop();
+            using var server = new HttpListener();
+            server.Prefixes.Add(url);
+            server.Start();
+            Task.Run(() =>
+            {
+                for (int i = 0; i < 3; i++)
+                {
+                    var c = server.GetContext();
+                    var zipped = new MemoryStream();
+                    using (var gz = new GZipStream(zipped, CompressionMode.Compress, true)) gz.Write(Encoding.UTF8.GetBytes(reply));
+                    c.Response.ContentType = "application/json; charset=utf-8";
+                    c.Response.AddHeader("Content-Encoding", "gzip");
+                    c.Response.OutputStream.Write(zipped.ToArray());
+                    c.Response.Close();
+                }
+            });
+            Assert.Equal(reply, HTTP.Post(url, "a=1").Result);
+            Assert.Equal(reply, HTTP.PostSync(url, "a=1"));
+            Assert.Equal(reply, HTTP.PostSyncRq(url, "a=1").Result);
         }
 
         [Fact]

@@ -136,9 +136,9 @@ namespace BeadSort.Tests
             Assert.Equal(Vector3.Lerp(new Vector3(0, 5, 0), new Vector3(2, 0, 1), Host.FrameTime / 0.5f), first.transform.position);
 
             Host.Run(1);
-            // 循环到 count 为 0 也生成，共 count+1 个
+            // 共生成 count 个
             var beads = Object.FindObjectsOfType<Bead>();
-            Assert.Equal(3, beads.Length);
+            Assert.Equal(2, beads.Length);
             foreach (var b in beads)
             {
                 var rb = b.GetComponent<Rigidbody>();

@@ -20,7 +20,7 @@ namespace BeadSort.Demo
 
         private IEnumerator Spawn(float interval, int count, GameObject pfb)
         {
-            for (; count >= 0;)
+            for (; count > 0;)
             {
                 GameObject bead = Instantiate(pfb, transform.position, Quaternion.identity);
                 StartCoroutine(Move(bead.transform, time, target.position));

@@ -127,8 +127,9 @@ namespace BeadSort.UI
                     itemFirst = item;
                 }
             }
-            // Turning on the first item reports its colour through onVC. With an empty list
-            // itemFirst stays null and this throws.
+            // Turning on the first item reports its colour through onVC, unless a reused item is
+            // still on; the stage sets its first colour itself. With an empty list itemFirst stays
+            // null and this throws.
             itemFirst.tgl.isOn = true;
         }
 

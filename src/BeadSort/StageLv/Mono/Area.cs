@@ -147,9 +147,9 @@ namespace BeadSort.StageLv.Mono
                 var set = sets[sets.Count - 1];
                 sets.RemoveAt(sets.Count - 1);
                 // Spreads beads across the lines in turn; each time the remainder is 0 a new round
-                // begins.
+                // begins, and the first bead begins round 0 even when the first round is partial.
                 var count2 = sets.Count % lineCount;
-                if (count2 == 0) round++;
+                if (count2 == 0 || round < 0) round++;
                 var bead = pools[set.bead.id].Get();
                 bead.Init(set);
                 // This loop never yields, so all beads spawn in one frame right after the delay
