@@ -105,7 +105,7 @@ namespace BeadSort.Tests
         }
 
         [Fact]
-        public void Posts_read_a_gzip_reply_in_the_charset_of_its_content_type()
+        public async Task Posts_read_a_gzip_reply_in_the_charset_of_its_content_type()
         {
             // 总是 gzip 压缩回复的服务器：三种 Post 都解压后按 Content-Type 的 charset 读
             const string reply = "{\"code\":0,\"msg\":\"好\"}";
@@ -129,9 +129,9 @@ namespace BeadSort.Tests
                     c.Response.Close();
                 }
             });
-            Assert.Equal(reply, HTTP.Post(url, "a=1").Result);
+            Assert.Equal(reply, await HTTP.Post(url, "a=1"));
             Assert.Equal(reply, HTTP.PostSync(url, "a=1"));
-            Assert.Equal(reply, HTTP.PostSyncRq(url, "a=1").Result);
+            Assert.Equal(reply, await HTTP.PostSyncRq(url, "a=1"));
         }
 
         [Fact]
