@@ -12,7 +12,7 @@ namespace BeadSortExample
     public static class Host
     {
         public const float FrameTime = 1f / 30;
-        static string companionScene;
+        static string lastActiveScene;
 
         // 登记场景并设置存档文件；keepPrefs 为 true 时模拟重启（存档保留）
         public static void Setup(string prefsPath, bool keepPrefs = false)
@@ -23,7 +23,7 @@ namespace BeadSortExample
             PlayerPrefs.filePath = prefsPath;
             foreach (var f in Directory.GetFiles(Path.Combine(AppContext.BaseDirectory, "Scenes"), "*.json"))
                 EngineHost.RegisterScene(Path.GetFileNameWithoutExtension(f), f);
-            companionScene = null;
+            lastActiveScene = null;
             // 分析后台指向本机的替身服务器
             BeadSort.UBDASubCtrlers.BMSCtrler.baseUrl = BmsServer.Start().TrimEnd('/');
         }
@@ -41,12 +41,12 @@ namespace BeadSortExample
             {
                 EngineHost.Step(FrameTime);
                 string active = SceneManager.GetActiveScene().name;
-                if (active == "BuildingMain" && companionScene != "BuildingMain")
+                if (active == "BuildingMain" && lastActiveScene != "BuildingMain")
                 {
-                    companionScene = active;
+                    lastActiveScene = active;
                     ChannelConfig.Play();
                 }
-                else if (active != "BuildingMain") companionScene = active;
+                else if (active != "BuildingMain") lastActiveScene = active;
             }
         }
     }

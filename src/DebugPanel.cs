@@ -96,12 +96,12 @@ class DebugPanel
         var scrollRect = sv.gameObject.AddComponent<ScrollRect>();
         scrollRect.horizontal = false;
         scrollRect.vertical = true;
-        var viewpoint = UIMgr.Tools.AddEmptyFullChild("vp", sv);
-        scrollRect.viewport = viewpoint;
-        viewpoint.gameObject.AddComponent<Mask>();
-        var image = viewpoint.gameObject.AddComponent<Image>();
+        var viewport = UIMgr.Tools.AddEmptyFullChild("vp", sv);
+        scrollRect.viewport = viewport;
+        viewport.gameObject.AddComponent<Mask>();
+        var image = viewport.gameObject.AddComponent<Image>();
         image.color = new Color(1, 1, 1, 0.5f);
-        var content = UIMgr.Tools.AddEmptyFullChild("ct", viewpoint);
+        var content = UIMgr.Tools.AddEmptyFullChild("ct", viewport);
         // Content anchors to the top so text grows downward and can scroll.
         Util.RT.Set(content, 0, 1, 1, 1,
             20, 20,

@@ -176,7 +176,7 @@ public abstract class FrameworkFacade<T> : MonoBehaviour, IFrameworkFacade where
     /// <summary>
     /// Indexer assignment, so a duplicate name replaces the earlier entry instead of throwing.
     /// </summary>
-    protected void CollotUIDict(Dictionary<string, UIMgr.CreateConfig> dict, string path, string name, Type type) {
+    protected void CollectUIDict(Dictionary<string, UIMgr.CreateConfig> dict, string path, string name, Type type) {
         dict[name] = new UIMgr.CreateConfig() {
             path = path,
             name = name,

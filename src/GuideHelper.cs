@@ -5,37 +5,37 @@ using UnityEngine.UI;
 
 public class GuideHelper
 {
-    public int baseOdrer = 500;
+    public int baseOrder = 500;
 
-    private List<Component> tempCvss = new List<Component>();
+    private List<Component> addedComps = new List<Component>();
 
     /// <summary>
-    /// Instance overloads record added components in tempCvss so ClearAllCanvas can remove them.
+    /// Instance overloads record added components in addedComps so ClearAllCanvas can remove them.
     /// </summary>
     public void AddCanvas(GameObject go)
     {
-        AddCanvas(go, baseOdrer, tempCvss);
+        AddCanvas(go, baseOrder, addedComps);
     }
 
     public void AddCanvas(Component cpm)
     {
-        AddCanvas(cpm.gameObject, baseOdrer, tempCvss);
+        AddCanvas(cpm.gameObject, baseOrder, addedComps);
     }
 
     public void AddCanvas(GameObject go, int exOrder)
     {
-        AddCanvas(go, baseOdrer + exOrder, tempCvss);
+        AddCanvas(go, baseOrder + exOrder, addedComps);
     }
 
     public void AddCanvas(Component cpm, int exOrder)
     {
-        AddCanvas(cpm.gameObject, baseOdrer + exOrder, tempCvss);
+        AddCanvas(cpm.gameObject, baseOrder + exOrder, addedComps);
     }
 
 
     public void ClearAllCanvas()
     {
-        ClearAllCanvas(tempCvss);
+        ClearAllCanvas(addedComps);
     }
 
     public static void AddCanvas(Component cpm, int order, List<Component> cpms, bool addRaycaster = true)

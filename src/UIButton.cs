@@ -140,7 +140,7 @@ public class UIButton : Button
     /// <summary>
     /// Triggers the click handlers directly, bypassing interactable checks and the onClick event.
     /// </summary>
-    public void EnumTouch()
+    public void EmulateTouch()
     {
         OnAddClick();
     }

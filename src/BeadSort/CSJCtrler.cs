@@ -37,7 +37,7 @@ namespace BeadSort
         }
 
         //====== Private =======================
-        private GameObject andCdGo;
+        private GameObject listenerGo;
         private System.Action<ADResult> onVideoResult;
         private CSJAndroidAdCallBackListener listener;
         private AndroidJavaObject _ajc;
@@ -55,7 +55,7 @@ namespace BeadSort
             // 监听结果
             listener = CallBackListenerBase<CSJAndroidAdCallBackListener>.Create();
             listener.onResult = OnVideoAdResult;
-            andCdGo = listener.gameObject;
+            listenerGo = listener.gameObject;
 
             // 即将退竭广告展示方法的事件
             Listen(true);
@@ -75,12 +75,12 @@ namespace BeadSort
         /// </summary>
         private void OnProjectLeave_ev(object e)
         {
-            andCdGo.name += "_Leaving";
+            listenerGo.name += "_Leaving";
         }
 
         private void OnProjectReturn_ev(object e)
         {
-            andCdGo.name = listener.GAME_OBJECT_NAME;
+            listenerGo.name = listener.GAME_OBJECT_NAME;
         }
 
 

@@ -12,7 +12,7 @@ namespace BeadSort
         public LocalStorageString UID;
         public IObservable<int> curStage;
         public IObservable<int> starCount;
-        public IObservable<int> trailCount;
+        public IObservable<int> trialCount;
         public IObservable<bool> isSound;
         public IObservable<bool> isVibrate;
         public ILocalStorageDict<bool> unlockSkip;
@@ -40,7 +40,7 @@ namespace BeadSort
             }
             curStage = new ObservableLSInt("curStage", 0);
             starCount = new ObservableLSInt("starCount", 0);
-            trailCount = new ObservableLSInt("trailCount", 0);
+            trialCount = new ObservableLSInt("trailCount", 0);
             isSound = new ObservableLSBool("isSound", true);
             isVibrate = new ObservableLSBool("isVibrate", true);
             bmsLaunchConfig = new Observable<BmsLaunchJO>("bmsLaunchConfig", new BmsLaunchJO());
@@ -67,7 +67,7 @@ namespace BeadSort
                 }
                 if (GlobalConfig.Debug.stotage.trial != -1)
                 {
-                    trailCount.Value = GlobalConfig.Debug.stotage.trial;
+                    trialCount.Value = GlobalConfig.Debug.stotage.trial;
                 }
             }
             #endregion

@@ -140,7 +140,7 @@ namespace BeadSort
             string commonPath = "Prefab/UI/Common/";
             // Common UI types are found by reflection from the CommonUIName enum and mapped to
             // prefabs under Prefab/UI/Common/.
-            GetUITypeWithEnum<CommonUIName>(ass, "", t => CollotUIDict(dict, commonPath, t.Name, t));
+            GetUITypeWithEnum<CommonUIName>(ass, "", t => CollectUIDict(dict, commonPath, t.Name, t));
 
             // 游戏项目的 UI
             string pagePath = "Prefab/UI/Page/";
@@ -150,7 +150,7 @@ namespace BeadSort
             {
                 // Types whose name ends in "Page" load from the Page folder; every other type is
                 // treated as a panel.
-                CollotUIDict(dict, t.Name.EndsWith("Page") ? pagePath : panelPath, t.Name, t);
+                CollectUIDict(dict, t.Name.EndsWith("Page") ? pagePath : panelPath, t.Name, t);
             });
 
             return dict;

@@ -44,7 +44,7 @@ namespace BeadSort
             {
                 curStageIndex = game.data.curStage,
                 starCount = game.data.starCount,
-                trailCount = game.data.trailCount,
+                trialCount = game.data.trialCount,
             };
             // Must come after ctx is built, because the factory reads ctx.curStageIndex and may
             // overwrite ctx.StagePageName and ctx.EndPanelName.
@@ -104,7 +104,7 @@ namespace BeadSort
 
             public IObservable<int> curStageIndex;
             public IObservable<int> starCount;
-            public IObservable<int> trailCount;
+            public IObservable<int> trialCount;
         }
 
         /// <summary>
@@ -258,7 +258,7 @@ namespace BeadSort
 
             /// <summary>
             /// Stored under its own key, so the pass count survives restarts independently of
-            /// trailCount.
+            /// trialCount.
             /// </summary>
             ILocalStorage<int> passCount = new LocalStorageInt("FkbzBS.passCount", 0);
 
@@ -328,7 +328,7 @@ namespace BeadSort
             void ShowTrialPanel()
             {
                 main.game.ui.HidePanel(UIName.FkbzTrialPanel);
-                ctx.trailCount.Value = GlobalConfig.Game.maxTrial;
+                ctx.trialCount.Value = GlobalConfig.Game.maxTrial;
                 new TrialBS() { main = main, ctx = ctx }.ShowTrialPcs();
             }
 
@@ -360,12 +360,12 @@ namespace BeadSort
             {
                 // The counter is incremented before the comparison. A count preset to maxTrial
                 // therefore always triggers the trial on the next call.
-                var trial = ++ctx.trailCount.Value;
+                var trial = ++ctx.trialCount.Value;
                 var vo = new TrialPanel.VO();
                 vo.onAnimeEnd = ShowNextBtn;
                 if (trial >= maxTrial)
                 {
-                    ctx.trailCount.Value = 0;
+                    ctx.trialCount.Value = 0;
                     vo.pcsTo = 1;
                     vo.onTrialBtnTap = On_TrialBtn_Tap;
                 }
@@ -404,11 +404,11 @@ namespace BeadSort
 
             protected override void OnAnimeEnd()
             {
-                // From the switch stage on, trailCount is preset to maxTrial so the first trial bar is
+                // From the switch stage on, trialCount is preset to maxTrial so the first trial bar is
                 // full. This strategy then replaces itself with a TrialBS for good.
                 if(ctx.curStageIndex.Value >= switchIndex)
                 {
-                    ctx.trailCount.Value = GlobalConfig.Game.maxTrial;
+                    ctx.trialCount.Value = GlobalConfig.Game.maxTrial;
                     var bs = new TrialBS() { main = main, ctx = ctx };
                     main.bs = bs;
                     bs.ShowTrialPcs();
@@ -448,8 +448,8 @@ namespace BeadSort
                 var e = arg as UISwitchEvent;
                 if (e.showUiName == main.ctx.StagePageName.ToString())
                 {
-                    ui = FrameworkFacade<GameMgr>.Instance.ui.ShowPanel(UIName.GuidePanel) as GuidePanel;
-                    ui.SetStep1();
+                    guidePanel = FrameworkFacade<GameMgr>.Instance.ui.ShowPanel(UIName.GuidePanel) as GuidePanel;
+                    guidePanel.SetStep1();
                     step = 1;
                     timer = Timer.SetTimeOut(WaitForVacuumDown, 1);
                     page = FrameworkFacade<GameMgr>.Instance.ui.GetPage<StagePage>(main.ctx.StagePageName);
@@ -468,7 +468,7 @@ namespace BeadSort
                     Stop();
                     main = null;
                     page = null;
-                    ui = null;
+                    guidePanel = null;
                 }
             }
 
@@ -490,7 +490,7 @@ namespace BeadSort
             }
 
             int step;
-            private GuidePanel ui;
+            private GuidePanel guidePanel;
             private StagePage page;
             private Toggle curTgl;
 
@@ -506,7 +506,7 @@ namespace BeadSort
                             return;
                         }
                         step = 2;
-                        ui.SetStep2();
+                        guidePanel.SetStep2();
                         break;
                     case 2:
                         if (main.ctrler.vacuum.center.childCount != 0)
@@ -516,7 +516,7 @@ namespace BeadSort
                         curTgl = GetCurToggle();
                         curTgl.onValueChanged.AddListener(OnTglVC);
                         step = 3;
-                        ui.SetStep3(curTgl.transform);
+                        guidePanel.SetStep3(curTgl.transform);
                         break;
                     default:
                         break;
@@ -528,7 +528,7 @@ namespace BeadSort
                 curTgl.onValueChanged.RemoveListener(OnTglVC);
                 curTgl = null;
                 step = 4;
-                ui.SetStep4();
+                guidePanel.SetStep4();
             }
 
             Toggle GetCurToggle()

@@ -34,7 +34,7 @@ namespace BeadSort
 
         //====== Private =======================
         private WonderAdPlayer adPlayer;
-        private GameObject andCdGo;
+        private GameObject listenerGo;
         private System.Action<ADResult> onVideoResult;
         private WonderAndroidAdCallBackListener listener;
         private AndroidJavaObject _ajc;
@@ -51,7 +51,7 @@ namespace BeadSort
             // 监听结果
             listener = CallBackListenerBase<WonderAndroidAdCallBackListener>.Create();
             listener.onResult = OnVideoAdResult;
-            andCdGo = listener.gameObject;
+            listenerGo = listener.gameObject;
 
             // 即将退竭广告展示方法的事件
             Listen(true);
@@ -67,12 +67,12 @@ namespace BeadSort
 
         private void OnProjectLeave_ev(object e)
         {
-            andCdGo.name += "_Leaving";
+            listenerGo.name += "_Leaving";
         }
 
         private void OnProjectReturn_ev(object e)
         {
-            andCdGo.name = listener.GAME_OBJECT_NAME;
+            listenerGo.name = listener.GAME_OBJECT_NAME;
         }
 
         //======== 广告 ============

@@ -65,9 +65,9 @@ namespace MgrBase
             }
             foreach (var _arg in args)
             {
-                string _getter = getKey(_arg);
+                string _key = getKey(_arg);
                 string _name = getName(_arg);
-                rsls[_getter] = Load<TRes>(path + _name);
+                rsls[_key] = Load<TRes>(path + _name);
             }
         }
         #endregion

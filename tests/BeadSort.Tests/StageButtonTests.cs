@@ -18,7 +18,7 @@ namespace BeadSort.Tests
 
         static StagePage PageUI => Find<StagePage>(Page);
         static int VideoCalls(string method) => UnionSdkUtils.Calls.Count(c => c.Method == method);
-        static Stage StageGo => Object.FindObjectOfType<Stage>();
+        static Stage StageObj => Object.FindObjectOfType<Stage>();
 
         static void AssertButtons(bool interactable)
         {
@@ -85,8 +85,8 @@ namespace BeadSort.Tests
         {
             SetSave("curStage_I", 1);
             Launch();
-            var bead = StageGo.containerRoot.GetComponentsInChildren<Bead>()[0];
-            StageGo.containerRoot.GetComponentsInChildren<Area>().First(a => a.cfg.color == bead.cfg.color)
+            var bead = StageObj.containerRoot.GetComponentsInChildren<Bead>()[0];
+            StageObj.containerRoot.GetComponentsInChildren<Area>().First(a => a.cfg.color == bead.cfg.color)
                 .gameObject.SendMessage("OnTriggerEnter", bead.colliders[0]);
             Assert.True(PageUI.pcsSld.value > 0);
 
@@ -100,7 +100,7 @@ namespace BeadSort.Tests
             AssertButtons(false);
             Run(3);
             AssertButtons(true);
-            var beads = StageGo.containerRoot.GetComponentsInChildren<Bead>();
+            var beads = StageObj.containerRoot.GetComponentsInChildren<Bead>();
             Assert.Equal(Game.stage.GetCurConfig().totleBeadCount, beads.Length);
             Assert.DoesNotContain(beads, b => b.state == Bead.State.Correct);
             Assert.Empty(errors);

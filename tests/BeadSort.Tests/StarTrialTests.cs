@@ -124,7 +124,7 @@ namespace BeadSort.Tests
             Assert.Equal(1, Lit);
             Assert.Equal(3, Game.data.curStage.Value);
             Assert.Equal(1, Find<TrialPanel>(Trial).fillImg.fillAmount);
-            Assert.Equal(0, Game.data.trailCount.Value);
+            Assert.Equal(0, Game.data.trialCount.Value);
             Click(Trial + "/TrialBtn");
             Run(4);
             Assert.True(RewardDone("RTrialSkin"));
@@ -170,7 +170,7 @@ namespace BeadSort.Tests
             Run(2.5f);
             Assert.InRange(bar.fillImg.fillAmount, 0.7f, 0.8f);
             Assert.Equal(bar.fillImg.fillAmount, SavedFill);
-            Assert.Equal(4, Game.data.trailCount.Value);
+            Assert.Equal(4, Game.data.trialCount.Value);
             Assert.False(bar.trialBtn.gameObject.activeSelf);
 
             Click(End + "/NextBtn");
@@ -179,7 +179,7 @@ namespace BeadSort.Tests
             Run(6.5f);
             Assert.Equal(1, bar.fillImg.fillAmount);
             Assert.True(bar.trialBtn.gameObject.activeSelf);
-            Assert.Equal(0, Game.data.trailCount.Value);
+            Assert.Equal(0, Game.data.trialCount.Value);
             Assert.Equal(0, SavedFill);
             Assert.Empty(errors);
         }

@@ -16,7 +16,7 @@ namespace BeadSort.Config
         /// Maps each area colour to its area. It is static and shared by all stages, so Init clears
         /// it first.
         /// </summary>
-        private static Dictionary<ColorSet, Area> _tempCD = new Dictionary<ColorSet, Area>();
+        private static Dictionary<ColorSet, Area> areaByColor = new Dictionary<ColorSet, Area>();
 
         public List<JO.Stage> jos;
 
@@ -51,15 +51,15 @@ namespace BeadSort.Config
 
             try
             {
-                _tempCD.Clear();
+                areaByColor.Clear();
 
                 // Only the first row supplies the container and background, so every row of a
                 // stage is read as sharing them.
                 container = mgr.containers[jos[0].containerId];
                 bg = mgr.stageBgs[jos[0].bgId];
 
-                Dictionary<int, List<JO.Stage>> dltmp = Util.List.ToDictList(jos, i => i.areaIndex);
-                foreach (var item in dltmp)
+                Dictionary<int, List<JO.Stage>> rowsByArea = Util.List.ToDictList(jos, i => i.areaIndex);
+                foreach (var item in rowsByArea)
                 {
                 }
 
@@ -71,14 +71,14 @@ namespace BeadSort.Config
                     Area area = areas[i] = new Area();
 
                     List<JO.Stage> ls;
-                    if (dltmp.TryGetValue(i, out ls))
+                    if (rowsByArea.TryGetValue(i, out ls))
                     {
                         // Only the first row of an area sets its colour. A later area with the
                         // same colour replaces the earlier one as the receiver.
                         if (ls[0].areaColorId != null)
                         {
                             area.color = mgr.colorSets[ls[0].areaColorId];
-                            _tempCD[area.color] = area;
+                            areaByColor[area.color] = area;
                         }
 
                         for (int j = 0; j < ls.Count; j++)
@@ -106,7 +106,7 @@ namespace BeadSort.Config
                         BeadSet set = area.beadSets[j];
                         // A bead colour with no matching area throws here; the catch below logs
                         // it.
-                        _tempCD[set.color].totleReceiveCount += set.count;
+                        areaByColor[set.color].totleReceiveCount += set.count;
                     }
                 }
             }

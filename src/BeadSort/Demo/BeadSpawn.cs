@@ -54,9 +54,9 @@ namespace BeadSort.Demo
                         rb.isKinematic = false;
                         // A random horizontal push on release; the unit sphere keeps the speed
                         // below 10.
-                        var aaa = Random.insideUnitSphere;
-                        aaa.y = 0;
-                        rb.velocity = aaa * 10;
+                        var push = Random.insideUnitSphere;
+                        push.y = 0;
+                        rb.velocity = push * 10;
                     }
                     yield break;
                 }

@@ -103,8 +103,8 @@ namespace BeadSort.StageLv
                     area.Spawn(pool.beads, GlobalConfig.Stage.beadSpawnInterval, disDelay * i);
                     // The last bead of an area appears after count × interval and lands drop time
                     // later; the longest area sets the wait before input.
-                    var temp = aCfg.totleSpawnCount * GlobalConfig.Stage.beadSpawnInterval + GlobalConfig.Stage.beadSpawnDropTime;
-                    if (totleSpawTime < temp) totleSpawTime = temp;
+                    var dropEndTime = aCfg.totleSpawnCount * GlobalConfig.Stage.beadSpawnInterval + GlobalConfig.Stage.beadSpawnDropTime;
+                    if (totleSpawTime < dropEndTime) totleSpawTime = dropEndTime;
                 }
             }
             page.SetColors(colors);

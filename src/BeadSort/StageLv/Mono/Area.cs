@@ -148,13 +148,13 @@ namespace BeadSort.StageLv.Mono
                 sets.RemoveAt(sets.Count - 1);
                 // Spreads beads across the lines in turn; each time the remainder is 0 a new round
                 // begins, and the first bead begins round 0 even when the first round is partial.
-                var count2 = sets.Count % lineCount;
-                if (count2 == 0 || round < 0) round++;
+                var lineIndex = sets.Count % lineCount;
+                if (lineIndex == 0 || round < 0) round++;
                 var bead = pools[set.bead.id].Get();
                 bead.Init(set);
                 // This loop never yields, so all beads spawn in one frame right after the delay
                 // and interval goes unused.
-                bead.SetDroping_Circle(spawnPos, dropPos, Vector3.Lerp(posFs[count2], posTs[count2], (float)round / maxPreLine), posTs[count2], distance);
+                bead.SetDroping_Circle(spawnPos, dropPos, Vector3.Lerp(posFs[lineIndex], posTs[lineIndex], (float)round / maxPreLine), posTs[lineIndex], distance);
             }
         }
 

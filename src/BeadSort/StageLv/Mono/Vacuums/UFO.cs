@@ -28,7 +28,7 @@ public class UFO : Vacuum
     [Header("屏蔽速度")]
     public bool isNormalize;
     
-    public Vector3 input;
+    public Vector3 tiltTarget;
     
     private void Awake()
     {
@@ -51,7 +51,7 @@ public class UFO : Vacuum
     {
         base.OnInputUp(point);
         // Resets the tilt target so the body eases back to level after release.
-        input.x = input.z = 0;
+        tiltTarget.x = tiltTarget.z = 0;
     }
     public override void OnInputMove(Vector2 delta)
     {
@@ -61,13 +61,13 @@ public class UFO : Vacuum
             Vector2 deltaNorm = delta.normalized;
             // Screen x becomes a roll about z and screen y a pitch about x, so the body leans
             // toward the drag direction.
-            input.z = -deltaNorm.x * tiltScale;
-            input.x = deltaNorm.y * tiltScale;
+            tiltTarget.z = -deltaNorm.x * tiltScale;
+            tiltTarget.x = deltaNorm.y * tiltScale;
         }
         else
         {
-            input.z = -delta.x * tiltScale;
-            input.x = delta.y * tiltScale;
+            tiltTarget.z = -delta.x * tiltScale;
+            tiltTarget.x = delta.y * tiltScale;
         }
     }
     
@@ -76,7 +76,7 @@ public class UFO : Vacuum
         rotRoot.Rotate(0, Time.deltaTime*rotSpeed, 0);
         // Lerping by a fixed fraction each frame depends on frame rate; with 0.5 each frame closes
         // half of the remaining gap.
-        body.localRotation = Quaternion.Lerp(body.localRotation, Quaternion.Euler(input), tiltRate);
+        body.localRotation = Quaternion.Lerp(body.localRotation, Quaternion.Euler(tiltTarget), tiltRate);
     }
 }
 }
