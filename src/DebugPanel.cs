@@ -135,7 +135,7 @@ class DebugPanel
     {
         var btn = UIMgr.Tools.AddEmptyFullChild("btn", root);
         btn.sizeDelta = new Vector2(200, 100);
-        var image = btn.gameObject.AddComponent<Image>();
+        btn.gameObject.AddComponent<Image>();
         var button = btn.gameObject.AddComponent<Button>();
         var text = UIMgr.Tools.AddEmptyFullChild("txt", btn).gameObject.AddComponent<Text>();
         text.color= new Color(1, 1, 1);

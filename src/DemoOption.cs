@@ -295,7 +295,7 @@ public class DemoOption<T> : MonoBehaviour where T : DemoOption<T>.ConfigBase, n
                 break;
             case FullTypeFlags.Float:
                 var _f = (float)data.fi.GetValue(data.obj);
-                var f = (float)GUI.HorizontalSlider(data.cpmRect, _f, data.min, data.max);
+                var f = GUI.HorizontalSlider(data.cpmRect, _f, data.min, data.max);
                 if (_f != f)
                     data.fi.SetValue(data.obj, f);
                 txt = data.name + " : " + f.ToString("f2");

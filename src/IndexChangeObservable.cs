@@ -89,8 +89,7 @@ public abstract class IndexChangeObservable<T> : IIndexChangeObservable<T>
     /// </summary>
     protected void Emit(int index, T value1, T value2)
     {
-        int length = _list.Count;
-        if (length == 0)
+        if (_list.Count == 0)
         {
             return;
         }

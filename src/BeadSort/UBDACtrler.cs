@@ -1,6 +1,5 @@
 using BeadSort.UBDASubCtrlers;
 using System;
-using System.Linq;
 using System.Reflection;
 using UBDA;
 using UnityEngine;
@@ -19,8 +18,7 @@ namespace BeadSort
             var classNameFragment = this.GetType().FullName.Split('.');
             var boundary = classNameFragment.Length == 0 ? "" : classNameFragment[0];
             var senderType = typeof(Sender);
-            var types = this.GetType().Assembly.GetTypes().ToList();
-            foreach (var type in types)
+            foreach (var type in this.GetType().Assembly.GetTypes())
             {
                 var tn = type.FullName;
                 if (!(tn.Contains("UbdaEvents") && tn.StartsWith(boundary)))

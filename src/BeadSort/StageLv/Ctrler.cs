@@ -118,8 +118,7 @@ namespace BeadSort.StageLv
 
         void OnBeadDropEnd()
         {
-            var tw = stage.StartAnime();
-            tw.onComplete = BindInput;
+            stage.StartAnime().onComplete = BindInput;
         }
         void BindInput()
         {
@@ -128,7 +127,7 @@ namespace BeadSort.StageLv
             // If the button is already held when input binds, a press is sent right away so the
             // hold is not lost.
             if (Input.GetMouseButton(0))
-                ((IInputListener)vacuum).OnInputDown(Vector3.zero);
+                vacuum.OnInputDown(Vector3.zero);
             container.cover?.SetActive(false);
             page.OnStageReady();
         }
@@ -161,8 +160,7 @@ namespace BeadSort.StageLv
         public void ForceEnd()
         {
             //--- 区域
-            var areas = container.areas;
-            foreach (var area in areas)
+            foreach (var area in container.areas)
             {
                 // Detaches the callbacks first so beads leaving areas during teardown no longer
                 // change the count.

@@ -41,8 +41,7 @@ namespace BeadSort.UI
         {
             vo = e.data as VO;
 
-            var sp = sps[vo.lvIndex];
-            frameImg.sprite = fillImg.sprite = sp;
+            frameImg.sprite = fillImg.sprite = sps[vo.lvIndex];
             frameImg.SetNativeSize();
             fillImg.SetNativeSize();
 

@@ -64,7 +64,7 @@ public class Stage : MonoBehaviour
         // Turns on the grandparent of the image, so that hierarchy level is assumed when the
         // prefab is edited.
         spBgImg.transform.parent.parent.gameObject.SetActive(isSpStage);
-        ((Component)vacuum).SetParent001(vacuumRoot);
+        vacuum.SetParent001(vacuumRoot);
         container.SetParent001(containerRoot);
     }
     
