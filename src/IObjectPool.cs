@@ -1,7 +1,3 @@
-using DG.Tweening;
-using DG.Tweening.Core;
-using UnityEngine;
-
 public interface IRecycleAll
 {
     void RecycleAll();

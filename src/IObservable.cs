@@ -1,5 +1,4 @@
 using System;
-using System.Security.Cryptography;
 
 public interface IObservable<T> {
     T Value { get; set; }

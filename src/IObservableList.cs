@@ -1,6 +1,3 @@
-using System.CodeDom;
-using System.Security.Cryptography;
-
 public interface IObservableList<T>:IIndexChangeObservable<T>
 {
     T this[int i] { get; set; }

@@ -192,7 +192,7 @@ public class UIMgr : MonoBehaviour
         {
             var rt = Tools.AddEmptyFullChild("InputBlock", uiRoot);
             inputBlock = rt.gameObject.AddComponent<Image>();
-            inputBlock.color = new Color(0, 0, 0, 0);
+            inputBlock.color = Color.clear;
         }
         inputBlock.gameObject.SetActive(isOn);
         if (isOn) inputBlock.transform.SetAsLastSibling();

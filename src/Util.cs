@@ -278,7 +278,7 @@ public static class Util {
         public static void CircleXZ(int c, float r, Action<int, Vector3, Vector3> onC) {
             // Step angle in radians; c = 4 gives 90 degrees per step, placing points at +X, +Z,
             // -X, -Z. A c of zero makes the step infinite.
-            float s = 360.0f / c * (Mathf.PI / 180f);
+            float s = 360.0f / c * Mathf.Deg2Rad;
             for (int i = 0; i < c; i++) {
                 float totalRads = i * s;
                 float px = Mathf.Cos(totalRads) * r;
@@ -290,7 +290,7 @@ public static class Util {
         }
 
         public static void CircleXZ(int c, float r, Action<int, Vector3> onC) {
-            float s = 360.0f / c * (Mathf.PI / 180f);
+            float s = 360.0f / c * Mathf.Deg2Rad;
             for (int i = 0; i < c; i++) {
                 float totalRads = i * s;
                 float px = Mathf.Cos(totalRads) * r;

@@ -84,7 +84,7 @@ namespace BeadSort
             base.InitUI();
 
             // 按钮声音
-            UIButton.Init(ui3d.root, 3, OnUIBtnTap);
+            UIButton.Init(ui3d.root, UIBtnStyle.Vibrate | UIBtnStyle.SE0, OnUIBtnTap);
         }
 
         protected override void InitInput()
@@ -108,7 +108,6 @@ namespace BeadSort
         {
             // FkbzCtrler 需要 stage，先进行初始化
             fkbz = new FkbzCtrler();
-            // fkbz is created before stage, as the existing comment requires.
             stage = new StageCtrler(this);
             ad = new AdCtrler(this);
             ubda = new UBDACtrler();

@@ -1,5 +1,4 @@
 using BeadSort;
-using FusionDemo;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using BeadSort.StageLv.Mono;
+using BeadSortExample;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -95,7 +96,7 @@ namespace BeadSort.Tests
             float min = 9, max = 0;
             for (int i = 0; i < 60; i++)
             {
-                Run(1f / 30);
+                Run(Host.FrameTime);
                 min = Mathf.Min(min, tsf.localScale.x);
                 max = Mathf.Max(max, tsf.localScale.x);
             }

@@ -92,8 +92,7 @@ public class BMSCtrler
         sb.Append(msg.lv3c);
 
         sb.Append("\",\"t\":");
-        // 621355968000000000 is the tick count of 1970-01-01, so this gives Unix seconds.
-        sb.Append((int)((DateTime.UtcNow.Ticks - 621355968000000000)*1e-7));
+        sb.Append(Timestamp.Second);
 
         sb.Append("}");
         

@@ -53,11 +53,9 @@ namespace BeadSort.StageLv.Mono
         {
             for (int i = 0; i < renderers.Length; i++)
             {
-                var r = renderers[i];
                 // Renderer.material makes a per-renderer copy, so the color change never reaches
                 // the shared material.
-                var mat = r.material;
-                mat.color = color;
+                renderers[i].material.color = color;
             }
         }
         void SetColor(Color color, Color emiColor)
@@ -177,7 +175,7 @@ namespace BeadSort.StageLv.Mono
         protected override void OnAnyTriggerEnter(Collider other)
         {
             // The name prefix check is done before the GetComponent lookup.
-            if (!other.gameObject.name.StartsWith("[Bead]")) return;
+            if (!other.gameObject.name.StartsWith(Bead.KEY)) return;
             var bead = other.gameObject.GetComponent<Bead>();
             if (!bead) return;
             // Only beads of this area's color count toward received and the stage total.
@@ -191,7 +189,7 @@ namespace BeadSort.StageLv.Mono
 
         protected override void OnAnyTriggerExit(Collider other)
         {
-            if (!other.gameObject.name.StartsWith("[Bead]")) return;
+            if (!other.gameObject.name.StartsWith(Bead.KEY)) return;
             var bead = other.gameObject.GetComponent<Bead>();
             if (!bead) return;
             if (bead.cfg.color != cfg.color) return;
