@@ -139,10 +139,9 @@ namespace UnityEngine
                 foreach (var f in t.GetFields(flags | BindingFlags.DeclaredOnly))
                 {
                     if (f.IsPublic || f.GetCustomAttribute<SerializeField>() == null) continue;
-                    var field = f;
-                    var p = info.CreateJsonPropertyInfo(field.FieldType, field.Name);
-                    p.Get = o => field.GetValue(o);
-                    p.Set = (o, v) => field.SetValue(o, v);
+                    var p = info.CreateJsonPropertyInfo(f.FieldType, f.Name);
+                    p.Get = o => f.GetValue(o);
+                    p.Set = (o, v) => f.SetValue(o, v);
                     info.Properties.Add(p);
                 }
             }
